@@ -1,0 +1,12 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using TDXGui.TDXSocket;
+using TDXGui.DataModel;
+using System.Xml.Serialization;
+using TDXGui.Resources;
+
+namespace TDXGui.Administrator
+{
+}

@@ -1,0 +1,15 @@
+using System.Xml.Serialization;
+using TDXGui.Serializers;
+
+namespace TDXGui.DataModel
+{
+    /// <summary>
+    /// Status message from the device, identified by ID.
+    /// </summary>
+    [XmlRoot(ElementName = "SystemStatus")]
+    public class SystemStatus
+    {
+        public string ID { get; set; }
+        public string Message { get; set; }
+    }
+}
