@@ -11,7 +11,6 @@ using System.IO;
 using System.Xml.Serialization;
 using TDXGui.DataModel;
 using MessageBoxControl;
-using TDXGui.XMLAgents;
 using TDXGui.Dialogs;
 using System.Windows.Threading;
 using System.Windows.Browser;

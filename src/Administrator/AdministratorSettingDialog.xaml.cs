@@ -15,7 +15,6 @@ using System.Xml.Serialization;
 using TDXGui.DataModel;
 using TDXGui.Dialogs;
 using System.Collections.ObjectModel;
-using TDXGui.AdministratorSetting;
 
 namespace TDXGui.Administrator
 {

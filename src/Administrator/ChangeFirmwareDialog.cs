@@ -9,7 +9,6 @@ using TDXGui.TDXControls;
 using System.IO;
 using TDXGui.DataModel;
 using System.Xml.Serialization;
-using TDXGui.HelperClasses;
 using MessageBoxControl;
 using System.ComponentModel;
 

@@ -35,7 +35,7 @@ namespace TDXGui.DataModel
         /// </summary>
         protected string MakeText(string text)
         {
-            return String.Format("{0:X6}", CI_APP_APDU_TAG.CI_APP_APDU_TAG_TTEXT_LAST) + AddLength(Str2HexStr(text));
+            return String.Format("{0:X6}", (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_TTEXT_LAST) + AddLength(Str2HexStr(text));
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace TDXGui.DataModel
     {
         public MmiEnterMenu()
         {
-            _Tag = (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_RMMI_MENU_CALL;
+            _Tag = (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_TENTER_MENU;
         }
 
         public MmiEnterMenu(string MMIData) : this()
@@ -237,7 +237,7 @@ namespace TDXGui.DataModel
             int tag;
 
             tag = int.Parse(MMIData.Substring(0, 6), System.Globalization.NumberStyles.HexNumber);
-            if (tag != (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_RMMI_MENU_CALL)
+            if (tag != (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_TENTER_MENU)
                 throw new Exception("Bad Tag");
         }
 

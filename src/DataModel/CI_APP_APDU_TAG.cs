@@ -1,7 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Xml.Serialization;
 
 namespace TDXGui.DataModel

@@ -1388,4 +1388,86 @@ namespace TDXGui.DataModel
             return 0;
         }
     }
+
+    public class ChannelListElement
+    {
+
+        public ChannelListElement(int no, int freq, string title)
+        {
+            ChannelNumber = no;
+            Frequency = freq;
+            ChannelString = title;
+            // When no spacing is given it defaults to "8". The value is kept as text, the same as
+            // the spacing passed to the other constructor.
+            ChannelSpacing = "8";
+            IsEnabled = true;
+        }
+
+        public ChannelListElement(int no, int freq, string title, string spacing)
+        {
+            ChannelNumber = no;
+            Frequency = freq;
+            ChannelString = title;
+            ChannelSpacing = spacing;
+            IsEnabled = true;
+        }
+
+        public int ChannelNumber
+        {
+            get;
+            set;
+        }
+
+        public int Frequency
+        {
+            get;
+            set;
+        }
+
+        public string ChannelString
+        {
+            get;
+            set;
+        }
+
+        public bool IsEnabled
+        {
+            get;
+            set;
+        }
+
+        public string ChannelSpacing
+        {
+            get;
+            set;
+        }
+
+        public string UsedBy
+        {
+            get;
+            set;
+        }
+
+        public string ChannelAndFrequencyString
+        {
+            get
+            {
+                // A frequency of zero or less hides the bracketed frequency and the UsedBy text,
+                // leaving just the channel title. For example, "E5 (177500) Slot 2" when the
+                // frequency is set, and "E5" when it is 0.
+                if(Frequency > 0)
+                {
+                    return ChannelString + " ("+Frequency+") "+UsedBy;
+                }
+                else
+                {
+                    return ChannelString;
+                }
+                
+            }
+            
+        }
+
+
+    }
 }

@@ -1,6 +1,4 @@
 using System.Xml.Serialization;
-using TDXGui.Serializers;
-using System.Windows;
 using System.Xml;
 
 namespace TDXGui.DataModel

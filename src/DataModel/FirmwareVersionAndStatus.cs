@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using TDXGui.Serializers;
 using System.Collections.Generic;
 using System.Xml;
 

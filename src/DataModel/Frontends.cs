@@ -1,10 +1,7 @@
 using System.Xml.Serialization;
-using TDXGui.Serializers;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Windows.Interactivity;
 using System.Windows.Media;
-using TDXGui.Widgets;
 
 
 

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using TDXGui.Serializers;
 using System.Xml;
 
 namespace TDXGui.DataModel

@@ -1,11 +1,8 @@
 using System;
 using System.Xml.Serialization;
-using TDXGui.Serializers;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Windows.Interactivity;
 using System.Windows.Media;
-using TDXGui.Widgets;
 
 namespace TDXGui.DataModel
 {

@@ -1,8 +1,4 @@
 using System.Linq;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.ComponentModel.DataAnnotations;
 using System.Security.Cryptography;
 

@@ -1,8 +1,5 @@
 using System.Xml.Serialization;
-using TDXGui.Serializers;
 using System.Collections.Generic;
-using System.Windows.Interactivity;
-using TDXGui.Widgets;
 
 namespace TDXGui.DataModel
 {

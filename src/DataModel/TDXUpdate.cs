@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using TDXGui.Serializers;
 using System.Collections.Generic;
 using System.Xml;
 

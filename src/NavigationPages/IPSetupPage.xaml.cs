@@ -15,7 +15,6 @@ using System.IO;
 using System.Xml.Serialization;
 using TDXGui.Dialogs;
 using TDXGui.TDXControls;
-using TDXGui.TDXControls.MessageBox;
 
 namespace TDXGui.NavigationPages
 {

@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using System.IO;
 using TDXGui.DataModel;
 using System.Threading;
-using TDXGui.DataModel.EMMG;
 
 namespace TDXGui.TDXSocket
 {
