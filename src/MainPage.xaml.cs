@@ -318,7 +318,7 @@ namespace TDXGui
                 // variants.
                 if (Application.Current.Resources["Variant"].ToString() == "TDH")
                 {
-                    if (response.Error.Code != TDXError.TDX_ERR_NONE)
+                    if (response.Error.Code != ErrorCode.None)
                     {
                         w = new PrineriaMessageBox(_triaxresources.Get("ApplyChangeMsgBox_FailTitle"), _triaxresources.Get("ApplyChangeMsgBox_FailMsg_TDH"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
@@ -329,7 +329,7 @@ namespace TDXGui
                 }
                 else
                 {
-                    if (response.Error.Code != TDXError.TDX_ERR_NONE)
+                    if (response.Error.Code != ErrorCode.None)
                     {
                         w = new PrineriaMessageBox(_triaxresources.Get("ApplyChangeMsgBox_FailTitle"), _triaxresources.Get("ApplyChangeMsgBox_FailMsg"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }

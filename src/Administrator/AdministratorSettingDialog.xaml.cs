@@ -199,7 +199,7 @@ namespace TDXGui.Administrator
         {
             if (response.CMD == Commands.LoadLog)
             {
-                if (response.Error.Code == Error.OK)
+                if (response.Error.Code == ErrorCode.None)
                 {
                     if(savingLogMsgBox!=null)
                     {
@@ -412,7 +412,7 @@ namespace TDXGui.Administrator
             }
             else if (response.CMD == Commands.SaveSettings)
             { 
-                if (response.Error.Code == Error.OK)
+                if (response.Error.Code == ErrorCode.None)
                 {
                     // The reboot notice is shown only for saves that touched network addresses or
                     // link settings, then the dialog closes.
@@ -440,7 +440,7 @@ namespace TDXGui.Administrator
             }
             else if (response.CMD == Commands.Reboot)
             {
-                if(response.Error.Code!=Error.OK)
+                if(response.Error.Code!=ErrorCode.None)
                 {
                     string caption;
                     if (App.Current.Resources["Variant"].ToString() == "TDH")
@@ -466,7 +466,7 @@ namespace TDXGui.Administrator
             {
                 // A successful activation reloads the admin settings so the license list and SNMP
                 // access are refreshed.
-                if (response.Error.Code == Error.OK)
+                if (response.Error.Code == ErrorCode.None)
                 {
                     TDXRequest request = new TDXRequest();
                     request.CMD = Commands.LoadAdminSettings;

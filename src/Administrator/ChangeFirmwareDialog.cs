@@ -121,7 +121,7 @@ namespace TDXGui.Administrator
             {
                 (App.Current as App).CurrentSocket.OnResponseRecieve -= OnResponseRecieve;
                 // An error here ends the upload the same way as completion, sending UploadEnd.
-                if (response.Error.Code == ErrorCodes.NONE)   
+                if (response.Error.Code == ErrorCode.None)   
                 {
                     SendFileToTDX();
                 }
@@ -188,7 +188,7 @@ namespace TDXGui.Administrator
 
                 // Only a successful start opens the data stream; on error the busy indicator is
                 // left as is.
-                if (response.Error.Code == ErrorCodes.NONE)
+                if (response.Error.Code == ErrorCode.None)
                 {
                     (App.Current as App).CurrentSocket.OnStreamConnectionChange += OnStreamConnectionChange;
                     (App.Current as App).CurrentSocket.StreamConnect();
@@ -199,7 +199,7 @@ namespace TDXGui.Administrator
             {
                 (App.Current as App).CurrentSocket.OnResponseRecieve -= OnResponseRecieve;
 
-                if (response.Error.Code != ErrorCodes.NONE)
+                if (response.Error.Code != ErrorCode.None)
                 {
                     var errorMessageBox = new PrineriaMessageBox(_triaxresources.Get("ChangeFirmwareDialog_ErrorMessageBox"), response.Error.ErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     errorMessageBox.Show();
@@ -218,7 +218,7 @@ namespace TDXGui.Administrator
             {
                 (App.Current as App).CurrentSocket.OnResponseRecieve -= OnResponseRecieve;
 
-                if (response.Error.Code != ErrorCodes.NONE)
+                if (response.Error.Code != ErrorCode.None)
                 {
                     var errorMessageBox = new PrineriaMessageBox(_triaxresources.Get("ChangeFirmwareDialog_ErrorRebootBox"),
                                                               response.Error.ErrorMessage, MessageBoxButtons.OK,

@@ -59,4 +59,28 @@ namespace TDXGui.DataModel
         public string Source { get; set; }
     }   // class
 
+    /// <summary>
+    /// The feature a License ID stands for.
+    /// </summary>
+    public enum LicenseFeatures
+    {
+        IpOutput = 1,
+        IpInput = 2,
+        AlternateEitSource = 3,
+        SNMP = 4,
+        AC3 = 5,
+        Epg_Advanced = 6
+    }
+
+    /// <summary>
+    /// The flash that AdminSettings.FlashInitialized reports uninitialised; 0 means both are
+    /// initialised.
+    /// </summary>
+    public enum FlashType
+    {
+        DataFlash = 1,
+        FlashGuiSettings = 2,
+        Both = 3
+    }
+
 }   // TDXGui.DataModel

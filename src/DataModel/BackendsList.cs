@@ -251,10 +251,10 @@ namespace TDXGui.DataModel
                     _services += service.Name;
                 }
 
-                // The split is on ',' alone, so every item after the first keeps the leading space
-                // from the ", " separator. Split always returns at least one element, so an empty
-                // service list gives a list holding one empty string.
-                string[] words = _services.Split(',');
+                // The split is on the ", " separator, so no name keeps a leading space. Split
+                // always returns at least one element, so an empty service list gives a list
+                // holding one empty string.
+                string[] words = _services.Split(new string[] { ", " }, StringSplitOptions.None);
                 if (words.Length > 0)
                 {
                     return words.ToList();

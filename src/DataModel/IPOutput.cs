@@ -37,7 +37,7 @@ namespace TDXGui.DataModel
         {
             get
             {
-                string[] deviceName = { "", "Main unit", "Sub unit 1", "Sub unit2" };
+                string[] deviceName = { "", "Main unit", "Sub unit 1", "Sub unit 2" };
                 return deviceName[int.Parse(Unit)] + " Link " + Link;
             }
             // The setter does nothing; Location is always derived from Unit and Link.

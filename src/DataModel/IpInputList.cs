@@ -39,7 +39,7 @@ namespace TDXGui.DataModel
        {
            get
            {
-               string[] s = {"", "Main unit", "Sub unit 1", "Sub unit2"};
+               string[] s = {"", "Main unit", "Sub unit 1", "Sub unit 2"};
                
                return s[int.Parse(Unit)] + " Link " + Link;
            }

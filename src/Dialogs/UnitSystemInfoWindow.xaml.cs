@@ -31,7 +31,7 @@ namespace TDXGui.Dialogs
             TDXRequest myRequest = new TDXRequest();
             // Any error response is reported, whatever command it belongs to, so errors for other
             // requests on the shared socket also show here.
-            if (response.Error.Code != TDXError.Codes.NoError)
+            if (response.Error.Code != ErrorCode.None)
             {
                 PrineriaMessageBox dlg = new PrineriaMessageBox("Error in request", response.Error.ErrorMessage, MessageBoxButtons.Ok, MessageBoxIcon.Error);
                 dlg.Show();
@@ -41,7 +41,7 @@ namespace TDXGui.Dialogs
             // ignored.
             if (response.CMD == Commands.UnitStatus)
             {
-                if (response.Error.Code == TDXError.Codes.NoError)
+                if (response.Error.Code == ErrorCode.None)
                 {
                     // A malformed or unexpected result surfaces as a message box instead of an
                     // unhandled exception.

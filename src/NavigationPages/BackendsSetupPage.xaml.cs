@@ -415,7 +415,7 @@ namespace TDXGui.NavigationPages
             XmlSerializer serializer;
             // On any error reply, a message box is shown and nothing else is processed for that
             // reply. A failed status poll therefore does not restart the status timer.
-            if (response.Error.Code != ErrorCode.NoError)
+            if (response.Error.Code != ErrorCode.None)
             {
                 string tempMessageString = "Error in command " + response.CMD + "\r\r" + response.Error.ErrorMessage;
                 List<string> MessageboxOkButton = new List<string>();

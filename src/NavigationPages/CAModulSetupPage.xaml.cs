@@ -164,7 +164,7 @@ namespace TDXGui.NavigationPages
         /// </summary>
         private void OnResponseRecieve(object sender, TDXResponse response)
         {
-            if (response.Error.Code != TDXErrorCodes.ErrCodeNoError)
+            if (response.Error.Code != ErrorCode.None)
             {
                 string errorMessage = "Error in command " + response.CMD + "\r\r" + response.Error.ErrorMessage;
                 PrineriaMessageBox error = new PrineriaMessageBox(_triaxresources.Get("ErrorDialog_Title"), errorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);

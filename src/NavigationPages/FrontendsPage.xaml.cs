@@ -89,7 +89,7 @@ namespace TDXGui.NavigationPages
         {
             if (response.CMD == Commands.LoadFrontendsList)
             {
-                if (response.Error.Code == Errors.Success)
+                if (response.Error.Code == ErrorCode.None)
                 {
                     try
                     {
@@ -142,7 +142,7 @@ namespace TDXGui.NavigationPages
             }
             else if (response.CMD == Commands.LoadIPInputsList)
             {
-                if (response.Error.Code == Errors.Success)
+                if (response.Error.Code == ErrorCode.None)
                 {
                     try
                     {

@@ -112,7 +112,7 @@ namespace TDXGui.NavigationPages
 		{
 			// Any error reply only shows a dialog and stops here, so on a failed save the page
 			// stays open and no navigation takes place.
-			if (response.Error.Code != TDXGui.DataModel.Errors.None)
+			if (response.Error.Code != ErrorCode.None)
 			{
 				string msg = "Error in command " + response.CMD + "\r" + "\r" + response.Error.ErrorMessage;
 				List<string> btns = new List<string>();

@@ -55,7 +55,7 @@ namespace TDXGui.NavigationPages
             // unchanged.
             if (response.CMD == Commands.LoadIPGroupList)
             {
-                if (response.Error.Code == Errors.NoError)
+                if (response.Error.Code == ErrorCode.None)
 	            {
                     try
                     {

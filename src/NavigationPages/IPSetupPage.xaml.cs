@@ -136,7 +136,7 @@ namespace TDXGui.NavigationPages
         private void OnResponseRecieve(object sender, TDXResponse response)
         {
             // On any error the handlers below are skipped. Only the message box is shown.
-            if (response.Error.Code != TDXError.NoError)
+            if (response.Error.Code != ErrorCode.None)
             {
                 string str = "Error in command " + response.CMD + "\r\r" + response.Error.ErrorMessage;
 

@@ -82,14 +82,14 @@ namespace TDXGui.NavigationPages
 
       TDXRequest request = new TDXRequest();
 
-      if (response.Error.Code != ErrorCodes.NoError)
+      if (response.Error.Code != ErrorCode.None)
       {
         msgbox = new PrineriaMessageBox("Error in request", response.Error.ErrorMessage, MessageBoxButtons.Ok, MessageBoxIcon.Error);
         msgbox.Show();
         return;
       }
 
-      if (response.CMD == Commands.LoadSystemInfo && response.Error.Code == ErrorCodes.NoError)
+      if (response.CMD == Commands.LoadSystemInfo && response.Error.Code == ErrorCode.None)
       {
         try
         {
@@ -121,7 +121,7 @@ namespace TDXGui.NavigationPages
         }
       }
 
-      if (response.CMD == Commands.LoadSystemHistory && response.Error.Code == ErrorCodes.NoError)
+      if (response.CMD == Commands.LoadSystemHistory && response.Error.Code == ErrorCode.None)
       {
         try
         {

@@ -53,7 +53,7 @@ namespace TDXGui.DataModel
                 }
 
                 // The cut is at 50 characters, which keeps long lists to one line.
-                // ShowExpandButton compares the same cached text against 55.
+                // ShowExpandButton compares the same cached text against 50.
                 if (_services.Length > 50)
                     return _services.Substring(0, 50) + " ...";
                 else
@@ -71,7 +71,7 @@ namespace TDXGui.DataModel
         {
             get
             {
-                if (_services.Length > 55)
+                if (_services.Length > 50)
                     return Visibility.Visible;
 
                 return Visibility.Collapsed;
@@ -94,10 +94,9 @@ namespace TDXGui.DataModel
                     _services += Service.Name;
                 }
 
-                // Split keeps the space after each comma, so every name but the first has a
-                // leading space. An empty list still gives one empty entry, so the null branch is
-                // never reached.
-                var servicesArray = _services.Split(',');
+                // Split on the ", " separator, so no name keeps a leading space. An empty list
+                // still gives one empty entry, so the null branch is never reached.
+                var servicesArray = _services.Split(new string[] { ", " }, StringSplitOptions.None);
                 if (servicesArray.Length > 0)
                     return servicesArray.ToList<string>();
                 else
