@@ -229,12 +229,18 @@ namespace TDXGui.NavigationPages
                 e.Row.Background = (SolidColorBrush)App.Current.Resources["PrineriaDataGridBackGround1SolidColorBrush"];
                 UnitDataGrid.Columns[6].GetCellContent(e.Row).Visibility = Visibility.Collapsed;
             }
-            // If ipoutput the un-removable slots, disable important buttuns
+            // If ipoutput the un-removable slots, disable important buttuns; a recycled row
+            // showing another slot gets them back.
             if (source.HWInstall == "IPOUT-MODULE" &&
                 (source.Slot != "3" && source.Slot != "6"))
             {
                 ((Button)this.UnitDataGrid.Columns[5].GetCellContent(e.Row)).IsEnabled = false;
                 ((Button)this.UnitDataGrid.Columns[6].GetCellContent(e.Row)).IsEnabled = false;
+            }
+            else
+            {
+                ((Button)this.UnitDataGrid.Columns[5].GetCellContent(e.Row)).IsEnabled = true;
+                ((Button)this.UnitDataGrid.Columns[6].GetCellContent(e.Row)).IsEnabled = true;
             }
         }
 

@@ -373,7 +373,7 @@ namespace TDXGui.NavigationPages
                 
                 SubmitButton.IsEnabled = false;
                 if (((App)Application.Current).CurrentBackEndSlot.TypeConfig == "PAL" ||
-                    ((App)Application.Current).CurrentBackEndSlot.HWInstall == "PAL HD->SD")
+                    ((App)Application.Current).CurrentBackEndSlot.TypeConfig == "PAL HD->SD")
                 {
                     tdxRequest.CMD = Commands.LoadBackendPAL;
                 }
@@ -901,13 +901,13 @@ namespace TDXGui.NavigationPages
         
         private void UpdateGUI()
         {
-            // Precedence makes the last clause stand on its own. Any PAL HD->SD install takes this
-            // branch, and an empty slot only when TypeConfig is "PAL".
+            // Any PAL or PAL HD->SD install takes this branch, and an empty slot when TypeConfig
+            // is "PAL" or "PAL HD->SD".
             if (((App)Application.Current).CurrentBackEndSlot.HWInstall == "PAL" ||
                 ((App)Application.Current).CurrentBackEndSlot.HWInstall == "PAL HD->SD" ||
                 (((App)Application.Current).CurrentBackEndSlot.HWInstall == "NONE" &&
-                ((App)Application.Current).CurrentBackEndSlot.TypeConfig == "PAL" ||
-                ((App)Application.Current).CurrentBackEndSlot.HWInstall == "PAL HD->SD"))
+                (((App)Application.Current).CurrentBackEndSlot.TypeConfig == "PAL" ||
+                ((App)Application.Current).CurrentBackEndSlot.TypeConfig == "PAL HD->SD")))
             {
                 ConfigurationHeadline.Visibility = Visibility.Visible;
                 ConfigurationNotPossibleHeadline.Visibility = Visibility.Collapsed;
@@ -1672,7 +1672,7 @@ namespace TDXGui.NavigationPages
                 else
                 {
                     ChannelFrequenceTxtBx.IsEnabled = false;
-                    ChannelFrequenceTxtBx.Text = selectedItem.Frequency.ToString();
+                    FreqText = selectedItem.Frequency.ToString();
 
                     ChannelSpacingComboBox.IsEnabled = false;
                     UpdateCmbbxIndex(ChannelSpacingComboBox, selectedItem.ChannelSpacing);

@@ -244,11 +244,11 @@ namespace TDXGui.NavigationPages
                     CAModulesList cAModList = (CAModulesList)mySerializer.Deserialize(reader);
                     try
                     {
-                        // Picks the CardIsActiv flag of the entry whose Slot equals the current
-                        // slot. No match gives false through SingleOrDefault. When more than one
-                        // entry matches, the exception is swallowed and the previous value is
-                        // kept.
-                        mCardIsActiv = cAModList.CAModules.Where(c => c.Slot == ((App)Application.Current).CurrentCAModule.Slot).Select(c => c.CardIsActiv).SingleOrDefault();
+                        // Picks the CardIsActiv flag of the entry whose Slot and Unit equal the
+                        // current module's. No match gives false through SingleOrDefault. When
+                        // more than one entry matches, the exception is swallowed and the previous
+                        // value is kept.
+                        mCardIsActiv = cAModList.CAModules.Where(c => c.Slot == ((App)Application.Current).CurrentCAModule.Slot && c.Unit == ((App)Application.Current).CurrentCAModule.Unit).Select(c => c.CardIsActiv).SingleOrDefault();
                     }
                     catch (Exception) { };
                     // The button state follows the last module list reply. MMIButton_Click checks

@@ -489,6 +489,8 @@ namespace TDXGui.NavigationPages
             }
             else
             {
+                // Rows are recycled, so a real row shows the cell that a placeholder hid.
+                IPUnitDataGrid.Columns.Last().GetCellContent(e.Row).Visibility = System.Windows.Visibility.Visible;
                 e.Row.Background = Application.Current.Resources["PrineriaDataGridBackGround1SolidColorBrush"] as SolidColorBrush;
             }
         }
@@ -496,10 +498,14 @@ namespace TDXGui.NavigationPages
         {
             FrontEndSlot currentObject = (FrontEndSlot)e.Row.DataContext;
             // Column 5 holds a button that is disabled for slots whose hardware is reported as
-            // "UNKNOWN".
+            // "UNKNOWN", and enabled again when the recycled row shows another slot.
             if (currentObject.HWInstall == "UNKNOWN")
             {
                 ((Button)UnitDataGrid.Columns[5].GetCellContent(e.Row)).IsEnabled = false;
+            }
+            else
+            {
+                ((Button)UnitDataGrid.Columns[5].GetCellContent(e.Row)).IsEnabled = true;
             }
         }
     }

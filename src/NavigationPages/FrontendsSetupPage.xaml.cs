@@ -125,7 +125,7 @@ namespace TDXGui.NavigationPages
                 if (value.ToString().Length > 16)
                 {
                     UpdateButton.IsEnabled = false;
-                    throw new ValidationException(string.Format(_triaxresources.Get("Validation_NotValidStringLength"), "Service name", "16"));
+                    throw new ValidationException(string.Format(_triaxresources.Get("Validation_NotValidStringLength"), "Service name", "0", "16"));
                 }
                 _servicenametext = value;
                 UpdateButton.IsEnabled = true;
@@ -768,7 +768,7 @@ namespace TDXGui.NavigationPages
                     IPInput ipInput = (IPInput)serializer.Deserialize(stringReader);
                     IPAdressTextBox.Text = ipInput.IP;
                     IPPortTextBox.Text = ipInput.Port;
-                    IpixTextBlock.Text = ipInput.Ipix;
+                    IpixTextBox.Text = ipInput.Ipix;
                     ReservedIpRangeStart = ipInput.ReservedIP;
                     myIPUsageList = ipInput.IpPairs;
                     ((App)Application.Current).CurrentIPInput.Ipix = ipInput.Ipix;
@@ -1559,7 +1559,7 @@ namespace TDXGui.NavigationPages
                     else
                     {
                         FreqTextBox.IsEnabled = false;
-                        FreqTextBox.Text = selectedItem.Frequency.ToString();
+                        FreqText = selectedItem.Frequency.ToString();
                     }
                 }
             }

@@ -153,7 +153,7 @@ namespace TDXGui.NavigationPages
 					// output has been saved, and it takes the new Ipix from that reply. The page
 					// navigates away after the SaveIPServices reply, or right here when there is
 					// no service selection to save.
-					currentSelectedOutputServiceListrequest.Params.Add(new Param() { Identify = "Ipix", Value = ((App)Application.Current).CurrentIPOutput.Ipix });
+					currentSelectedOutputServiceListrequest.Params.First(p => p.Identify == "Ipix").Value = ((App)Application.Current).CurrentIPOutput.Ipix;
 					((App)Application.Current).CurrentSocket.SendRequest(currentSelectedOutputServiceListrequest);
 				}
 				else
@@ -458,7 +458,7 @@ namespace TDXGui.NavigationPages
 					{
 						// On the format failures the key itself is returned as the message rather
 						// than its resource text.
-						errorMsg = "IPOutputsSetup_IPAdress_invalid";
+						errorMsg = _triaxresources.Get("IPOutputsSetup_IPAdress_invalid");
 						return false;
 					}
 				}
@@ -502,7 +502,7 @@ namespace TDXGui.NavigationPages
 					return true;
 				}
 			}
-			errorMsg = "IPOutputsSetup_IPAdress_invalid";
+			errorMsg = _triaxresources.Get("IPOutputsSetup_IPAdress_invalid");
 			return false;
 
 		}

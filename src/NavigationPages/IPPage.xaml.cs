@@ -151,7 +151,7 @@ namespace TDXGui.NavigationPages
         private void SetupButtonUnit_Click(object sender, RoutedEventArgs e)
         {
             ((App)Application.Current).CurrentIPOutput = (IPOutput)LinkDataGrid.SelectedItem;
-            NavigationService.Navigate(new Uri("IP setup", UriKind.Relative)); 
+            NavigationService.Navigate(new Uri("IP outputs setup", UriKind.Relative)); 
         }
 
         private void RemoveButtonUnit_Click(object sender, RoutedEventArgs e)
@@ -196,6 +196,8 @@ namespace TDXGui.NavigationPages
 			}
 			else
 			{
+				// Rows are recycled, so a real row shows the cell that a placeholder hid.
+				LinkDataGrid.Columns.Last().GetCellContent(e.Row).Visibility = Visibility.Visible;
 				e.Row.Background = (Brush)Application.Current.Resources["PrineriaDataGridBackGround1SolidColorBrush"];
 			}
         }

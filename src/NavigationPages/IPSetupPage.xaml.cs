@@ -218,6 +218,10 @@ namespace TDXGui.NavigationPages
         protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
+            if (CheckStatusTimer != null)
+            {
+                CheckStatusTimer.Dispose();
+            }
             ((App)Application.Current).CurrentSocket.OnResponseRecieve -= new TDXSocket.OnResponseRecieveEventHandler(OnResponseRecieve);           
         }
 
@@ -424,7 +428,7 @@ namespace TDXGui.NavigationPages
                 // If its used by this IP Out set it as selected and remove used service
                 foreach (Service service in CurrentStream.myServiceList.Servicelist)
                 {
-                    if (service.Sid.ToString() == stream.ServiceID) // Its used in this IP OUT but set as not selected, set it as selected
+                    if (stream.ServiceID != null && stream.ServiceID.Split(',').Contains(service.Sid.ToString())) // Its used in this IP OUT but set as not selected, set it as selected
                     {
                         if(service.Selected == false)
                         {

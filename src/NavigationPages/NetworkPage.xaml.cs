@@ -863,12 +863,12 @@ namespace TDXGui.NavigationPages
 
         private void DVBTBarkerChannelComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            isDVBC_Barker_Changed = true;
+            isDVBT_Barker_Changed = true;
         }
 
         private void DVBCBarkerChannelComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            isDVBT_Barker_Changed = true;
+            isDVBC_Barker_Changed = true;
         }
 
         private void IPBarkerComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
