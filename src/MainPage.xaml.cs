@@ -162,7 +162,7 @@ namespace TDXGui
                             RB_Frontends.IsChecked = true;
                             break;
                         }
-                    case "CA Modules":
+                    case "CA-Modules":
                     case "CA-Modules setup":
                         {
                             RB_CAModules.IsChecked = true;
@@ -206,7 +206,7 @@ namespace TDXGui
             MainFrame.Navigate(new Uri(s, UriKind.Relative));
         }
 
-        private void Logout_Click(object sender, RoutedEventArgs e)
+        internal void Logout_Click(object sender, RoutedEventArgs e)
         {
             // The logout request goes out before LogOut closes this socket and replaces it.
             TDXRequest req = new TDXRequest();
@@ -219,7 +219,7 @@ namespace TDXGui
 
         /// <summary>
         /// Ends the session: clears LoggedIn, shows Login, closes the socket and opens a new
-        /// connection on ports 4530 and 4531 with the response handler attached.
+        /// connection on ports 4530 and 4531 with the connection and response handlers attached.
         /// </summary>
         private void LogOut()
         {
@@ -230,6 +230,7 @@ namespace TDXGui
             (Application.Current as App).CurrentSocket.CloseMsg();
 
             (Application.Current as App).CurrentSocket = new TDXSocketConnection(this, 4530, 4531);
+            (Application.Current as App).CurrentSocket.OnMsgConnectionChange += new OnMsgConnectionChangeEventHandler(_socket_OnConnection);
             (Application.Current as App).CurrentSocket.OnResponseRecieve += new OnResponseRecieveEventHandler(OnResponseRecieve);
         }
 
@@ -262,6 +263,7 @@ namespace TDXGui
             (Application.Current as App).CurrentSocket.CloseMsg();
 
             (Application.Current as App).CurrentSocket = new TDXSocketConnection(this, 4530, 4531);
+            (Application.Current as App).CurrentSocket.OnMsgConnectionChange += new OnMsgConnectionChangeEventHandler(_socket_OnConnection);
             (Application.Current as App).CurrentSocket.OnResponseRecieve += new OnResponseRecieveEventHandler(OnResponseRecieve);
 
             // RebootingMsgBox is shared with ReloadGUI, so the reconnecting notice is shown at
