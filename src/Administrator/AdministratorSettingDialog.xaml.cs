@@ -171,9 +171,10 @@ namespace TDXGui.Administrator
         private void CheckOKButton()
         {
             // OK is enabled only when at least one tracked setting changed and no illegal value is
-            // set. An SNTP change alone is not in this list.
+            // set.
             if (_administratorSettingData.IsLanguageChanged || _administratorSettingData.IsCountryChanged || _administratorSettingData.IsPasswordChanged || _administratorSettingData.IsIPAdressChanged
-                || _administratorSettingData.IsIPAdress1Changed || _administratorSettingData.IsIPAdress2Changed || _administratorSettingData.IsTimeZoneChanged || _administratorSettingData.IsIPReservedSubnetChanged || _administratorSettingData.isSNMPChanged )
+                || _administratorSettingData.IsIPAdress1Changed || _administratorSettingData.IsIPAdress2Changed || _administratorSettingData.IsTimeZoneChanged || _administratorSettingData.IsIPReservedSubnetChanged || _administratorSettingData.isSNMPChanged
+                || _administratorSettingData.isSNTPChanged || ipSettingsChanged)
             {
                 if (!_administratorSettingData.IllegalValue)
                 {
@@ -954,6 +955,7 @@ namespace TDXGui.Administrator
                 LoadedIPSettings = newSettings;
                 ((App)App.Current).CurrentConnectionType = newSettings.IsSwitchedNetwork ? "switched" : "direct";
             }
+            CheckOKButton();
         }
 
         private void CheckBox_Click(object sender, RoutedEventArgs e)
@@ -998,6 +1000,7 @@ namespace TDXGui.Administrator
                     tb.BorderBrush = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 }
             }
+            CheckOKButton();
         }
 
         private void CheckBox_Click_SNTP(object sender, RoutedEventArgs e)
@@ -1018,6 +1021,7 @@ namespace TDXGui.Administrator
                 SNTPServer1TextBox.IsEnabled = false;
                 SNTPServer2TextBox.IsEnabled = false;
             }
+            CheckOKButton();
         }
 
         private void SNTPServerTextBox_TextChanged(object sender, TextChangedEventArgs e)
@@ -1026,6 +1030,7 @@ namespace TDXGui.Administrator
             {
                 _administratorSettingData.isSNTPChanged = true;
             }
+            CheckOKButton();
         }
 
         private void DNSServerTextbox_TextChanged(object sender, TextChangedEventArgs e)
@@ -1046,6 +1051,7 @@ namespace TDXGui.Administrator
                     tb.BorderBrush = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 }                
             }
+            CheckOKButton();
         }
 
         private void FormatButton_Click(object sender, RoutedEventArgs e)

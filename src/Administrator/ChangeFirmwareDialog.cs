@@ -329,8 +329,8 @@ namespace TDXGui.Administrator
             }
             else
             {
-                SetActiveButton.IsEnabled = true;
-                DeleteButton.IsEnabled = true;
+                SetActiveButton.IsEnabled = false;
+                DeleteButton.IsEnabled = false;
             }
         }
 

@@ -61,18 +61,17 @@ namespace TDXGui.Dialogs
 		{
 			if (init == false)
 			{
-				// isSelected moves only when an old row is deselected. A first pick with no prior
-				// selection leaves every flag unchanged.
+				// The deselected row loses isSelected and the picked row gets it, a first pick
+				// included.
 				if (e.RemovedItems.Count > 0)
 				{
 					var f = e.RemovedItems[0] as FrontEndSlot;
 					f.isSelected = false;
-
-					if (e.AddedItems.Count > 0)
-					{
-						var f1 = e.AddedItems[0] as FrontEndSlot;
-						f1.isSelected = true;
-					}
+				}
+				if (e.AddedItems.Count > 0)
+				{
+					var f1 = e.AddedItems[0] as FrontEndSlot;
+					f1.isSelected = true;
 				}
 			}
 		}

@@ -17,6 +17,10 @@ namespace TDXGui.Dialogs
 		/// binds initial values are ignored.
 		/// </summary>
 		private bool init = true;
+		/// <summary>
+		/// Set while the code itself undoes a tick, so that untick changes no count.
+		/// </summary>
+		private bool undoingTick = false;
 		private IPServiceList myipservicelist;
 		private BackendServiceList mybackendservicelist;
 		private PrineriaResources _triaxresources = new PrineriaResources();
@@ -80,9 +84,16 @@ namespace TDXGui.Dialogs
 			this.DialogResult = false;
 		}
 
+		private void UndoTick(CheckBox checkbox)
+		{
+			undoingTick = true;
+			checkbox.IsChecked = false;
+			undoingTick = false;
+		}
+
 		private void CheckBox_Checked(object sender, RoutedEventArgs e)
 		{
-			if (init == false)
+			if (init == false && undoingTick == false)
 			{
 				if (((Application.Current as App).CurrentOutputType == "BE") && ((Application.Current as App).CurrentBackEndSlot != null))
 				{
@@ -124,7 +135,7 @@ namespace TDXGui.Dialogs
 								if ((Application.Current as App).CurrentBackEndSlot.HWInstall == "IPOUT-MODULE" && mybackendservicelist.UsedIPOutServices + sidlistcount > mybackendservicelist.AllowedServices)
 								{
 									// Maximum number of used selected IP Output Services reached do not allow to select more
-									checkbox.IsChecked = false;
+									UndoTick(checkbox);
 									PrineriaMessageBox w = new PrineriaMessageBox(_triaxresources.Get("Warning_Dialog_Title"), _triaxresources.Get("Warning_Dialog_Max_IPOUT_Services_Reached"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 									w.Show();
 								}
@@ -153,12 +164,12 @@ namespace TDXGui.Dialogs
 					// deselect.
 					if ((sender as CheckBox).IsChecked == true)
 					{
-						// Undoing the tick raises this handler again with IsChecked false, which
-						// decrements the counters; returning here stops a second change.
+						// The tick is undone without counting, so the counters keep the licence
+						// limit.
 						if ((myipservicelist.UsedIPOutServices + 1 > myipservicelist.AllowedServices))
 						{
 							// Maximum number of used selected IP Output Services reached do not allow to select more
-							((CheckBox)sender).IsChecked = false;
+							UndoTick((CheckBox)sender);
 
 							PrineriaMessageBox w = new PrineriaMessageBox(_triaxresources.Get("Warning_Dialog_Title"), _triaxresources.Get("Warning_Dialog_Max_IPOUT_Services_Reached"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 							w.Show();
@@ -176,7 +187,7 @@ namespace TDXGui.Dialogs
 						}
 						else
 						{
-							((CheckBox)sender).IsChecked = false;
+							UndoTick((CheckBox)sender);
 						}
 					}
 					else

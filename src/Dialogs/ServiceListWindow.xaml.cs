@@ -396,6 +396,7 @@ namespace TDXGui.Dialogs
             backend.Output = destStr.Split(' ')[2].Split('-')[1];
 
             ((App)(App.Current)).CurrentBackEndSlot = backend;
+            ((App)(App.Current)).CurrentOutputType = "BE";
             navigateTo = "Backend";
             this.Close();
         }
@@ -500,6 +501,7 @@ namespace TDXGui.Dialogs
                 ipOutput.Ipix = service.IpixOut;
                         
                 ((App)(App.Current)).CurrentIPOutput = ipOutput;
+                ((App)(App.Current)).CurrentOutputType = "IP";
                 navigateTo = "IP-Link";
             }
             else
@@ -510,6 +512,7 @@ namespace TDXGui.Dialogs
                 backend.Output = destStr.Split(' ')[2].Split('-')[1];
 
                 ((App)(App.Current)).CurrentBackEndSlot = backend;
+                ((App)(App.Current)).CurrentOutputType = "BE";
                 navigateTo = "IP-BE";
             }
             this.Close();

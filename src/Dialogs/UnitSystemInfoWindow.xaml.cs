@@ -68,6 +68,12 @@ namespace TDXGui.Dialogs
         }
 
 
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            ((App)App.Current).CurrentSocket.OnResponseRecieve -= new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
+        }
+
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             this.DialogResult = true;
