@@ -164,12 +164,14 @@ namespace TDXGui
                         }
                     case "CA-Modules":
                     case "CA-Modules setup":
+                    case "CA-Modules MMI":
                         {
                             RB_CAModules.IsChecked = true;
                             break;
                         }
                     case "Backends":
                     case "Backends setup":
+                    case "IP setup":
                     case "IP outputs setup":
                         {
                             RB_Backends.IsChecked = true;
@@ -353,7 +355,7 @@ namespace TDXGui
                 response.CMD == Commands.SaveFrontendServiceList || response.CMD == Commands.SaveBackendServiceList || response.CMD == Commands.SaveLCNNumberingList ||
                 response.CMD == Commands.SaveNetworkSettings || response.CMD == Commands.SaveIPServices || response.CMD == Commands.SaveSettings ||
                 response.CMD == Commands.SaveCAMServiceList || response.CMD == Commands.SaveIPBePrio || response.CMD == Commands.SaveIPBePrioServices ||
-                response.CMD == Commands.SaveIPInput || response.CMD == Commands.SaveIPInputServiceList || response.CMD == Commands.SaveIPOutput || response.CMD == Commands.RemoveSlot | response.CMD == Commands.SaveDiSEqCSettings
+                response.CMD == Commands.SaveFrontend || response.CMD == Commands.SaveIPInput || response.CMD == Commands.SaveIPInputServiceList || response.CMD == Commands.SaveIPOutput || response.CMD == Commands.RemoveSlot | response.CMD == Commands.SaveDiSEqCSettings
                 | response.CMD == Commands.SaveHiddenColumns)
             {
                 ApplyChangesButtonText.Foreground = new SolidColorBrush(Colors.Red);
@@ -399,15 +401,27 @@ namespace TDXGui
             ServiceListWindow win = sender as ServiceListWindow;
 
             if (win.WhereToGO() == "Frontend")
-                MainFrame.Navigate(new Uri("Frontends setup", UriKind.Relative));
+                NavigateOrRefresh(new Uri("Frontends setup", UriKind.Relative));
             else if (win.WhereToGO() == "CAM")
-                MainFrame.Navigate(new Uri("CA-Modules setup", UriKind.Relative));
+                NavigateOrRefresh(new Uri("CA-Modules setup", UriKind.Relative));
             else if (win.WhereToGO() == "Backend")
-                MainFrame.Navigate(new Uri("Backends setup", UriKind.Relative));
+                NavigateOrRefresh(new Uri("Backends setup", UriKind.Relative));
             else if (win.WhereToGO() == "IP-BE")
-                MainFrame.Navigate(new Uri("IP setup", UriKind.Relative));
+                NavigateOrRefresh(new Uri("IP setup", UriKind.Relative));
             else if (win.WhereToGO() == "IP-Link")
-                MainFrame.Navigate(new Uri("IP outputs setup", UriKind.Relative));
+                NavigateOrRefresh(new Uri("IP outputs setup", UriKind.Relative));
+        }
+
+        /// <summary>
+        /// A navigation to the page already shown is only a fragment navigation in Silverlight and
+        /// does not reload it, so that page is refreshed instead.
+        /// </summary>
+        private void NavigateOrRefresh(Uri target)
+        {
+            if (MainFrame.CurrentSource != null && MainFrame.CurrentSource.ToString() == target.ToString())
+                MainFrame.Refresh();
+            else
+                MainFrame.Navigate(target);
         }
     }
 }
