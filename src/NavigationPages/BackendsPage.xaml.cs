@@ -244,7 +244,7 @@ namespace TDXGui.NavigationPages
             }
         }
 
-        private void BETabItem_updated(object sender, RoutedEventArgs e)
+        private void BETabItem_updated(object sender, SelectionChangedEventArgs e)
         {
             // The handler can fire before the tab control exists or before layout has given a
             // width, so it waits for both.
@@ -414,8 +414,8 @@ namespace TDXGui.NavigationPages
                         // Dummy is set only on placeholders, and the view sorts on it after
                         // Location, which decides where placeholders sit within a group.
                         obj0_0.Dummy = "Dummy";
-                        if (view.Groups.Count > 0)
-                            obj0_0.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[0]).ToString();
+                        if (GroupNamed(view, obj0_0.Location) != null)
+                            obj0_0.Order = Find_First_Free_Group_Number(GroupNamed(view, obj0_0.Location)).ToString();
                         else
                             obj0_0.Order = "1";
 
@@ -425,8 +425,8 @@ namespace TDXGui.NavigationPages
                         obj0_1.Link = "2";
                         obj0_1.IP = " ";
                         obj0_1.Dummy = "Dummy";
-                        if (view.Groups.Count > 1)
-                            obj0_1.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[1]).ToString();
+                        if (GroupNamed(view, obj0_1.Location) != null)
+                            obj0_1.Order = Find_First_Free_Group_Number(GroupNamed(view, obj0_1.Location)).ToString();
                         else
                             obj0_1.Order = "1";
 
@@ -436,8 +436,8 @@ namespace TDXGui.NavigationPages
                         obj1_0.Link = "1";
                         obj1_0.IP = " ";
                         obj1_0.Dummy = "Dummy";
-                        if (view.Groups.Count > 2)                        
-                            obj1_0.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[2]).ToString();                        
+                        if (GroupNamed(view, obj1_0.Location) != null)                        
+                            obj1_0.Order = Find_First_Free_Group_Number(GroupNamed(view, obj1_0.Location)).ToString();                        
                         else
                             obj1_0.Order = "1";
                         
@@ -447,8 +447,8 @@ namespace TDXGui.NavigationPages
                         obj1_1.Link = "2";
                         obj1_1.IP = " ";
                         obj1_1.Dummy = "Dummy";
-                        if (view.Groups.Count > 3)                       
-                            obj1_1.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[3]).ToString();                        
+                        if (GroupNamed(view, obj1_1.Location) != null)                       
+                            obj1_1.Order = Find_First_Free_Group_Number(GroupNamed(view, obj1_1.Location)).ToString();                        
                         else
                             obj1_1.Order = "1";
                         
@@ -458,8 +458,8 @@ namespace TDXGui.NavigationPages
                         obj2_0.Link = "1";
                         obj2_0.IP = " ";
                         obj2_0.Dummy = "Dummy";
-                        if (view.Groups.Count > 4)                        
-                            obj2_0.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[4]).ToString();                        
+                        if (GroupNamed(view, obj2_0.Location) != null)                        
+                            obj2_0.Order = Find_First_Free_Group_Number(GroupNamed(view, obj2_0.Location)).ToString();                        
                         else
                             obj2_0.Order = "1";
                         
@@ -469,8 +469,8 @@ namespace TDXGui.NavigationPages
                         obj2_1.Link = "2";
                         obj2_1.IP = " ";
                         obj2_1.Dummy = "Dummy";
-                        if (view.Groups.Count > 5)                        
-                            obj2_1.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[5]).ToString();                        
+                        if (GroupNamed(view, obj2_1.Location) != null)                        
+                            obj2_1.Order = Find_First_Free_Group_Number(GroupNamed(view, obj2_1.Location)).ToString();                        
                         else
                             obj2_1.Order = "1";
 

@@ -1672,7 +1672,10 @@ namespace TDXGui.NavigationPages
                 else
                 {
                     ChannelFrequenceTxtBx.IsEnabled = false;
-                    FreqText = selectedItem.Frequency.ToString();
+                    // A plan channel may lie above the typed-entry maximum (System L CH70 and up),
+                    // so it bypasses the setter's checks.
+                    _freqtext = selectedItem.Frequency.ToString();
+                    NotifyPropertyChanged("FreqText");
 
                     ChannelSpacingComboBox.IsEnabled = false;
                     UpdateCmbbxIndex(ChannelSpacingComboBox, selectedItem.ChannelSpacing);

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace TDXGui.NavigationPages
 {
@@ -17,6 +18,17 @@ namespace TDXGui.NavigationPages
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
+        }
+
+        /// <summary>
+        /// The view's group whose Name is name, or null when no row has that group key yet.
+        /// </summary>
+        protected static CollectionViewGroup GroupNamed(PagedCollectionView view, string name)
+        {
+            foreach (CollectionViewGroup group in view.Groups)
+                if (name.Equals(group.Name))
+                    return group;
+            return null;
         }
     }
 }

@@ -172,7 +172,7 @@ namespace TDXGui.NavigationPages
                         IPInput dummyInput1, dummyInput2, dummyInput3, dummyInput4, dummyInput5, dummyInput6;
 
                         // Six placeholder rows are added, one per Unit and Link pair from 1/1 to
-                        // 3/2. Each takes its Order from the group at the same index. The Ipix
+                        // 3/2. Each takes its Order from the group of its own Location. The Ipix
                         // value 65535 is the marker that IPUnitDataGrid_LoadingRow uses to style
                         // these rows.
                         dummyInput1 = new IPInput();
@@ -180,12 +180,11 @@ namespace TDXGui.NavigationPages
                         dummyInput1.Link = "1";
                         dummyInput1.Ipix = "65535";
                         dummyInput1.Dummy = "Dummy";
-                        // With fewer groups than placeholders, the placeholder falls back to Order
-                        // "1". The group index is taken by position in the sorted view, not by
-                        // matching Unit or Link.
-                        if (view.Groups.Count > 0)
+                        // A Location with no rows yet has no group, and its placeholder gets Order
+                        // "1".
+                        if (GroupNamed(view, dummyInput1.Location) != null)
                         {
-                            dummyInput1.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[0]).ToString();
+                            dummyInput1.Order = Find_First_Free_Group_Number(GroupNamed(view, dummyInput1.Location)).ToString();
                         }
                         else
                         {
@@ -198,9 +197,9 @@ namespace TDXGui.NavigationPages
                         dummyInput2.Link = "2";
                         dummyInput2.Ipix = "65535";
                         dummyInput2.Dummy = "Dummy";
-                        if (view.Groups.Count > 1)
+                        if (GroupNamed(view, dummyInput2.Location) != null)
                         {
-                            dummyInput2.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[1]).ToString();
+                            dummyInput2.Order = Find_First_Free_Group_Number(GroupNamed(view, dummyInput2.Location)).ToString();
                         }
                         else
                         {
@@ -212,9 +211,9 @@ namespace TDXGui.NavigationPages
                         dummyInput3.Link = "1";
                         dummyInput3.Ipix = "65535";
                         dummyInput3.Dummy = "Dummy";
-                        if (view.Groups.Count > 2)
+                        if (GroupNamed(view, dummyInput3.Location) != null)
                         {
-                            dummyInput3.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[2]).ToString();
+                            dummyInput3.Order = Find_First_Free_Group_Number(GroupNamed(view, dummyInput3.Location)).ToString();
                         }
                         else
                         {
@@ -226,9 +225,9 @@ namespace TDXGui.NavigationPages
                         dummyInput4.Link = "2";
                         dummyInput4.Ipix = "65535";
                         dummyInput4.Dummy = "Dummy";
-                        if (view.Groups.Count > 3)
+                        if (GroupNamed(view, dummyInput4.Location) != null)
                         {
-                            dummyInput4.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[3]).ToString();
+                            dummyInput4.Order = Find_First_Free_Group_Number(GroupNamed(view, dummyInput4.Location)).ToString();
                         }
                         else
                         {
@@ -240,9 +239,9 @@ namespace TDXGui.NavigationPages
                         dummyInput5.Link = "1";
                         dummyInput5.Ipix = "65535";
                         dummyInput5.Dummy = "Dummy";
-                        if (view.Groups.Count > 4)
+                        if (GroupNamed(view, dummyInput5.Location) != null)
                         {
-                            dummyInput5.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[4]).ToString();
+                            dummyInput5.Order = Find_First_Free_Group_Number(GroupNamed(view, dummyInput5.Location)).ToString();
                         }
                         else
                         {
@@ -254,9 +253,9 @@ namespace TDXGui.NavigationPages
                         dummyInput6.Link = "2";
                         dummyInput6.Ipix = "65535";
                         dummyInput6.Dummy = "Dummy";
-                        if (view.Groups.Count > 5)
+                        if (GroupNamed(view, dummyInput6.Location) != null)
                         {
-                            dummyInput6.Order = Find_First_Free_Group_Number((CollectionViewGroup)view.Groups[5]).ToString();
+                            dummyInput6.Order = Find_First_Free_Group_Number(GroupNamed(view, dummyInput6.Location)).ToString();
                         }
                         else
                         {
@@ -453,7 +452,7 @@ namespace TDXGui.NavigationPages
             _ipix = "65535";
         }
 
-        private void TabItem_updated(object sender, RoutedEventArgs e)
+        private void TabItem_updated(object sender, SelectionChangedEventArgs e)
         {
             // The widths are set only once the layout has a real width. With a width of 0 the
             // result would be negative.

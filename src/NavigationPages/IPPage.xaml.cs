@@ -72,12 +72,14 @@ namespace TDXGui.NavigationPages
                         // groups are read, so the free slot numbers are computed from the server's
                         // rows only.
                         IPOutput ipoutput1 = new IPOutput();
+                        ipoutput1.Unit = "1";
+                        ipoutput1.Ipix = "65535";
                         ipoutput1.Link = "1";
-                        // Groups are sorted by Link ascending, so Groups[0] is taken as link 1;
-                        // with no groups the first slot is 1.
-                        if (collectionView.Groups.Count > 0)
+                        // Each placeholder takes the free slot of its own Link's group; a Link
+                        // with no outputs has no group and starts at slot 1.
+                        if (GroupNamed(collectionView, ipoutput1.Link) != null)
                         {
-                            ipoutput1.Order = Find_First_Free_Group_Number((CollectionViewGroup)collectionView.Groups[0]).ToString();
+                            ipoutput1.Order = Find_First_Free_Group_Number(GroupNamed(collectionView, ipoutput1.Link)).ToString();
                         }
                         else
                         {
@@ -85,12 +87,12 @@ namespace TDXGui.NavigationPages
                         }
 
                         IPOutput ipoutput2 = new IPOutput();
+                        ipoutput2.Unit = "1";
+                        ipoutput2.Ipix = "65535";
                         ipoutput2.Link = "2";
-                        // With fewer than two groups, link 2 starts at slot 1. If only link 2 has
-                        // outputs, Groups[0] is link 2 and link 1 gets link 2's free slot.
-                        if (collectionView.Groups.Count > 1)
+                        if (GroupNamed(collectionView, ipoutput2.Link) != null)
                         {
-                            ipoutput2.Order = Find_First_Free_Group_Number((CollectionViewGroup)collectionView.Groups[1]).ToString();
+                            ipoutput2.Order = Find_First_Free_Group_Number(GroupNamed(collectionView, ipoutput2.Link)).ToString();
                         }
                         else
                         {
@@ -150,6 +152,7 @@ namespace TDXGui.NavigationPages
 
         private void SetupButtonUnit_Click(object sender, RoutedEventArgs e)
         {
+            ((App)Application.Current).CurrentOutputType = "IP";
             ((App)Application.Current).CurrentIPOutput = (IPOutput)LinkDataGrid.SelectedItem;
             NavigationService.Navigate(new Uri("IP outputs setup", UriKind.Relative)); 
         }
