@@ -160,7 +160,7 @@ namespace TDXGui.Dialogs
 				}
 				else if ((Application.Current as App).CurrentOutputType == "IP" && (Application.Current as App).CurrentIPOutput != null)
 				{
-					// Checked and Unchecked both land here, so IsChecked tells a select from a
+					// Ticks and unticks both land here, so IsChecked tells a select from a
 					// deselect.
 					if ((sender as CheckBox).IsChecked == true)
 					{
