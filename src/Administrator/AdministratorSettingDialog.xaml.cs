@@ -155,9 +155,9 @@ namespace TDXGui.Administrator
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            // The flag follows whether both new-password boxes match, so two empty boxes also
-            // count as a change.
-            if (Password1.Password == Password2.Password)
+            // The flag follows whether both new-password boxes match and are not empty, so two
+            // cleared boxes count as no change.
+            if (Password1.Password == Password2.Password && Password1.Password != "")
             {
                 _administratorSettingData.IsPasswordChanged = true;
             }
@@ -253,6 +253,10 @@ namespace TDXGui.Administrator
                 LoadedIPSettings = adminSettings.IPAddresses[0];
                 
                 // Sub unit format targets are offered only when the device reports them present.
+                // A reload after a key activation first drops the ones added before.
+                while (FormatComboBox.Items.Count > 1)
+                    FormatComboBox.Items.RemoveAt(1);
+                FormatComboBox.SelectedIndex = 0;
                 if ( LoadedIPSettings.Sub1Present)
                 {
                     ComboBoxItem item = new ComboBoxItem();

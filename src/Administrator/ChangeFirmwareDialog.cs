@@ -117,7 +117,9 @@ namespace TDXGui.Administrator
         /// </summary>
         private void OnResponseRecieve(object sender, TDXResponse response)
         {
-            if (response.CMD == Commands.UploadData)
+            // An UploadData reply that arrives after the upload was stopped or cancelled is not
+            // acted on.
+            if (response.CMD == Commands.UploadData && UploadBusyIndicator.IsBusy)
             {
                 (App.Current as App).CurrentSocket.OnResponseRecieve -= OnResponseRecieve;
                 // An error here ends the upload the same way as completion, sending UploadEnd.
@@ -160,7 +162,9 @@ namespace TDXGui.Administrator
                 }
                 
                 var text = _triaxresources.Get("DeletedDialog_Text");
-                var errorMessageBox = new PrineriaMessageBox(_triaxresources.Get("DeletedDialog_Title"),text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                var errorMessageBox = response.Error.Code == ErrorCode.None
+                    ? new PrineriaMessageBox(_triaxresources.Get("DeletedDialog_Title"),text, MessageBoxButtons.OK, MessageBoxIcon.Information)
+                    : new PrineriaMessageBox(_triaxresources.Get("ChangeFirmwareDialog_ErrorMessageBox"), response.Error.ErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 errorMessageBox.Show();
 
                 (App.Current as App).CurrentSocket.OnResponseRecieve += OnResponseRecieve;
@@ -308,6 +312,9 @@ namespace TDXGui.Administrator
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                // A failed read or send ends the upload and tells the user.
+                StopStreamSocket();
+                new PrineriaMessageBox(_triaxresources.Get("ChangeFirmwareDialog_ErrorMessageBox"), e.Message, MessageBoxButtons.OK, MessageBoxIcon.Error).Show();
             }
         }
 
@@ -367,6 +374,9 @@ namespace TDXGui.Administrator
             {
                 (App.Current as App).CurrentSocket.OnStreamConnectionChange -= OnStreamConnectionChange;
                 (App.Current as App).CurrentSocket.CloseStream();
+                fileStream.Close();
+                // Removed first, so a pending UploadData request does not leave it subscribed twice.
+                (App.Current as App).CurrentSocket.OnResponseRecieve -= OnResponseRecieve;
                 (App.Current as App).CurrentSocket.OnResponseRecieve += OnResponseRecieve;
                 TDXRequest request = new TDXRequest();
                 request.CMD = Commands.UploadEnd;

@@ -1211,7 +1211,7 @@ namespace TDXGui.DataModel
         {
                     // Numbering starts at 1 for every new instance, whichever system is chosen.
                     _nextChannel = 1;
-            if (system.ToUpper()== "B/G")
+            if (system.ToUpperInvariant()== "B/G")
             {
                 _currentSystemPAL = PALBG;
                 _currentSystemDVBT = DVBTBG;
@@ -1219,14 +1219,14 @@ namespace TDXGui.DataModel
                 _8MhZIndex = 32;
                 return;
             }
-            if (system.ToUpper() == "I")
+            if (system.ToUpperInvariant() == "I")
             {
                 _currentSystemPAL = PALI;
                 _currentSystemDVBT = DVBTI;
                 _8MhZIndex = 1;
                 return;
             }
-            if (system.ToUpper() == "D/K")
+            if (system.ToUpperInvariant() == "D/K")
             {
                 _currentSystemPAL = PALDK;
                 _currentSystemDVBT = DVBTDK;
@@ -1234,7 +1234,7 @@ namespace TDXGui.DataModel
                 _8MhZIndex = 1;
                 return;
             }
-            if (system.ToUpper() == "L")
+            if (system.ToUpperInvariant() == "L")
             {
                 _currentSystemPAL = PALL;
                 _currentSystemDVBT = DVBTL;
@@ -1242,7 +1242,7 @@ namespace TDXGui.DataModel
                 _8MhZIndex = 1;
                 return;
             }
-            if (system.ToUpper() == "AUSTRALIAN B")
+            if (system.ToUpperInvariant() == "AUSTRALIAN B")
             {
                 _currentSystemPAL = PALBAustralian;
                 _currentSystemDVBT = DVBTBAustralian;
@@ -1252,7 +1252,7 @@ namespace TDXGui.DataModel
             }
             // The last check. A name that matches none of the checks leaves both current lists
             // null.
-            if (system.ToUpper() == "NEW ZEALAND B/G")
+            if (system.ToUpperInvariant() == "NEW ZEALAND B/G")
             {
                 _currentSystemPAL = PALBGNewZealand;
                 _currentSystemDVBT = DVBTBGNewZealand;

@@ -49,8 +49,6 @@ namespace TDXGui.DataModel
             Sub2Aux2IP          = operand.Sub2Aux2IP;
             Sub2Aux2SubNet      = operand.Sub2Aux2SubNet;
 
-            // The presence flags of the sub units are copied here but are not compared in isEqual,
-            // so two settings that differ only in Sub1Present or Sub2Present count as equal.
             Sub1Present         = operand.Sub1Present;
             Sub2Present         = operand.Sub2Present;
 
@@ -138,7 +136,9 @@ namespace TDXGui.DataModel
                 (Sub2Aux1SubNet == operand.Sub2Aux1SubNet) && 
                 (Sub2Aux2Present == operand.Sub2Aux2Present) &&
                 (Sub2Aux2IP == operand.Sub2Aux2IP) &&
-                (Sub2Aux2SubNet == operand.Sub2Aux2SubNet))
+                (Sub2Aux2SubNet == operand.Sub2Aux2SubNet) &&
+                (Sub1Present == operand.Sub1Present) &&
+                (Sub2Present == operand.Sub2Present))
             {
                 return true;
             }

@@ -78,27 +78,24 @@ namespace TDXGui.Dialogs
 
             // With no saved string, OrgHiddenColumnString stays null, so OK always differs from it
             // and sends a save, even when the result is empty.
-            if (servicelist.HiddenColumns != null)
-            {
-                OrgHiddenColumnString = servicelist.HiddenColumns;
-                string[] hiddencolumns = servicelist.HiddenColumns.Split(',');
+            OrgHiddenColumnString = servicelist.HiddenColumns;
+            string[] hiddencolumns = (servicelist.HiddenColumns ?? "").Split(',');
 
-                foreach (CheckBox cb in ListOfCB)
+            foreach (CheckBox cb in ListOfCB)
+            {
+                // An excluded column is removed outright by collapsing its checkbox and its
+                // grid column; the saved hidden list is not consulted for it.
+                if (CurrentExcludeColumns.Contains(cb.Content.ToString()))
                 {
-                    // An excluded column is removed outright by collapsing its checkbox and its
-                    // grid column; the saved hidden list is not consulted for it.
-                    if (CurrentExcludeColumns.Contains(cb.Content.ToString()))
-                    {
-                        cb.Visibility = System.Windows.Visibility.Collapsed;
-                        EnableColumnByHeader(cb.Content.ToString(), false);
-                    }
-                    else if (hiddencolumns.ToList().Contains(cb.Content.ToString()))
-                    {
-                        cb.IsChecked = false;
-                        EnableColumnByHeader(cb.Content.ToString(), false);
-                    }
-                   
+                    cb.Visibility = System.Windows.Visibility.Collapsed;
+                    EnableColumnByHeader(cb.Content.ToString(), false);
                 }
+                else if (hiddencolumns.ToList().Contains(cb.Content.ToString()))
+                {
+                    cb.IsChecked = false;
+                    EnableColumnByHeader(cb.Content.ToString(), false);
+                }
+               
             }
 
 
@@ -306,10 +303,9 @@ namespace TDXGui.Dialogs
 
                                     }
 
-                                    // A converter adds a second field after the path value, so a
-                                    // template column with both a path and a converter yields two
-                                    // cells.
-                                    if (stringBinding.Converter != null)
+                                    // A converter gives the field only for a binding with no path,
+                                    // so each column yields one cell.
+                                    else if (stringBinding.Converter != null)
 
                                     {
                                         cValue = ((IValueConverter)stringBinding.Converter).Convert(item, typeof(string), stringBinding.ConverterParameter, stringBinding.ConverterCulture).ToString();
@@ -429,6 +425,11 @@ namespace TDXGui.Dialogs
             TextBlock TextBlock_Clicked = sender as TextBlock;
             Service service = (TextBlock_Clicked.Tag as Service);
             string camStr = service.Cam;
+            // As in Resolve_Outout, a service with no CAM keeps the dialog open.
+            if (camStr.Length == 0)
+            {
+                return;
+            }
             string strSourceUnit = camStr.Split(',')[0];
 
             CAModule thiscam = new CAModule();
@@ -488,6 +489,11 @@ namespace TDXGui.Dialogs
             Service service = (TextBlock_Clicked.Tag as Service);
 
             string destStr = service.DstIP;
+            // As in Resolve_Outout, a service with no IP destination keeps the dialog open.
+            if (destStr.Length == 0)
+            {
+                return;
+            }
 
             string strSourceUnit = destStr.Split(',')[0];
 

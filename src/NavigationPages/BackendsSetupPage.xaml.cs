@@ -1599,6 +1599,7 @@ namespace TDXGui.NavigationPages
             if (xmlstream != null)
             {
                 xDoc = XDocument.Load(xmlstream);
+                xmlstream.Close();
 
                 foreach (XElement modulations in xDoc.Descendants("modulation"))
                 {

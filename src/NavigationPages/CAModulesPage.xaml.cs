@@ -148,8 +148,9 @@ namespace TDXGui.NavigationPages
         /// </summary>
         private void SetupButtonUnit_Click(object sender, RoutedEventArgs e)
         {
-            // First copy the selected CAM module from the to the Current in App
-            ((App)App.Current).CurrentCAModule = (CAModule)UnitCAModulesDataGrid.SelectedItem;
+            // First copy the CAM module of the clicked row to the Current in App; a click on a
+            // row's button need not select that row.
+            ((App)App.Current).CurrentCAModule = (CAModule)((Button)sender).DataContext;
             // Then navigte to the CA-Modules config
             this.NavigationService.Navigate(new Uri("CA-Modules setup", UriKind.Relative));
         }
@@ -157,7 +158,7 @@ namespace TDXGui.NavigationPages
         private void LogButtonUnit_Click(object sender, RoutedEventArgs e)
         {
             // First show log
-            StatusLogWindow dialog = new StatusLogWindow((CAModule)UnitCAModulesDataGrid.SelectedItem);
+            StatusLogWindow dialog = new StatusLogWindow((CAModule)((Button)sender).DataContext);
             dialog.Show();
         }
 
@@ -170,7 +171,7 @@ namespace TDXGui.NavigationPages
             PrineriaMessageBox confirmRemove = new PrineriaMessageBox(_triaxresources.Get("ConfirmRemoveCAMTitleMessageBox"), _triaxresources.Get("ConfirmRemoveCAMMessageMessageBox"), MessageBoxButtons.YesNo, strings, MessageBoxIcon.Question);
             confirmRemove.OnMessageBoxClosed += new PrineriaMessageBox.MessageBoxClosedDelegate(ConfirmRemoveMsgBox_OnMessageBoxClosed);
             confirmRemove.Show();
-            ((App)App.Current).CurrentCAModule = (CAModule)UnitCAModulesDataGrid.SelectedItem;
+            ((App)App.Current).CurrentCAModule = (CAModule)((Button)sender).DataContext;
             // Unit and slot are captured now because the grid's selection may change while the
             // confirm dialog is open.
             _unit = ((App)App.Current).CurrentCAModule.Unit;

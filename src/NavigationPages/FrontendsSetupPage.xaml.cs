@@ -682,8 +682,9 @@ namespace TDXGui.NavigationPages
                                     ServiceDatagrid.ItemsSource = serviceList.Services.OrderBy(s => s.Name);
                                     foreach (Service currentGridItemSource in ServiceDatagrid.ItemsSource)
                                     {
+                                        // An IP input has no frontend slot, so any tick warns.
                                         if (currentGridItemSource.Selected == true)
-                                            if (((App)Application.Current).CurrentFrontEndSlot.HWInstall != "A/V Module" && ((App)Application.Current).CurrentFrontEndSlot.HWInstall != "HDMI Module")
+                                            if (((App)Application.Current).CurrentFrontEndSlot == null || (((App)Application.Current).CurrentFrontEndSlot.HWInstall != "A/V Module" && ((App)Application.Current).CurrentFrontEndSlot.HWInstall != "HDMI Module"))
                                             {
                                                 warningMessage = true;
                                             }
@@ -1189,15 +1190,16 @@ namespace TDXGui.NavigationPages
         }
 
         /// <summary>
-        /// This reuses the existing timer when there is one and only changes its due time and
-        /// period.
+        /// A timer that has fired has disposed itself, so the existing timer is disposed and a new
+        /// one started in its place.
         /// </summary>
         private void RestartRequestStatusTimer(int timeout)
         {
-            if (CheckStatusTimer == null)
+            if (CheckStatusTimer != null)
             {
-                CheckStatusTimer = new System.Threading.Timer(new TimerCallback(ReqestStatus));
+                CheckStatusTimer.Dispose();
             }
+            CheckStatusTimer = new System.Threading.Timer(new TimerCallback(ReqestStatus));
             CheckStatusTimer.Change(timeout, timeout);
         }
 

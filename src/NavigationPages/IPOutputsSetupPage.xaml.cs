@@ -133,8 +133,10 @@ namespace TDXGui.NavigationPages
 				IPAddressTextBox.Text = ipOutput.IP;
 				IPPortTextBox.Text = ipOutput.Port;
 				// The Submit text is turned red only after an output has loaded, so a Default
-				// click before that leaves it unchanged.
+				// click before that leaves it unchanged. Submit itself waits for the output too,
+				// because its address check reads the reserved and used lists from it.
 				CanUpdateSubmitButton = true;
+				SubmitButton.IsEnabled = true;
 			}
 			if (response.CMD == TDXGui.DataModel.Commands.SaveIPOutput)
 			{
@@ -448,16 +450,13 @@ namespace TDXGui.NavigationPages
 				int i = 0;
 				foreach (String tmp in splitIPArr)
 				{
-					if (tmp.Length > 0)
+					// A part that is empty or not a number fails the format check.
+					if (tmp.Length > 0 && int.TryParse(tmp, out ipArr[i]))
 					{
-						// Only empty parts are caught before parsing; a part that is not a number
-						// makes int.Parse throw rather than return false.
-						ipArr[i++] = int.Parse(tmp);
+						i++;
 					}
 					else
 					{
-						// On the format failures the key itself is returned as the message rather
-						// than its resource text.
 						errorMsg = _triaxresources.Get("IPOutputsSetup_IPAdress_invalid");
 						return false;
 					}

@@ -486,7 +486,10 @@ namespace TDXGui.NavigationPages
                 {
                     IPStream lastStrem = this.OutputPrio.Streams[this.OutputPrio.Streams.Count - 2];
 
-                    if (lastStrem.IP != null)
+                    // An address the user typed wrong is stored as typed, so only a well-formed one
+                    // is counted on from.
+                    IPAddress lastAddress;
+                    if (lastStrem.IP != null && IPAddress.TryParse(lastStrem.IP, out lastAddress) && lastStrem.IP.Split('.').Length == 4)
                     {
                         string[] split = ((string)lastStrem.IP).Split(new Char[] { '.' });
                         uint ip = (uint.Parse(split[0]) << 24) + (uint.Parse(split[1]) << 16) + (uint.Parse(split[2]) << 8) + uint.Parse(split[3]);
@@ -716,7 +719,8 @@ namespace TDXGui.NavigationPages
            else
            {
                textBox.BorderBrush = new SolidColorBrush(Colors.Gray);
-               SubmitButton.IsEnabled = true;
+               // Submit comes back only when no other stream still holds an invalid address.
+               SubmitButton.IsEnabled = OutputPrio.Streams.All(s => s == textBox.DataContext || string.IsNullOrEmpty(s.IP) || validateIPAdress(s.IP, out errorMsg));
            }
         }
 
@@ -726,7 +730,8 @@ namespace TDXGui.NavigationPages
         
             foreach (var item in OutputPrio.Streams)
 	        {
-                if (item.ServiceID != null)
+                // A stream whose services were all deselected holds "", which counts none.
+                if (!string.IsNullOrEmpty(item.ServiceID))
                 {
                     string[] services = item.ServiceID.Split(new char[] { ',' });
                     usedServices += services.GetLength(0);

@@ -84,6 +84,12 @@ namespace TDXGui.NavigationPages
 
       if (response.Error.Code != ErrorCode.None)
       {
+        // A failed download still releases the local file opened for it.
+        if (response.CMD == Commands.LoadXMLSpec && _downloadstream != null)
+        {
+          _downloadstream.Close();
+          _downloadstream = null;
+        }
         msgbox = new PrineriaMessageBox("Error in request", response.Error.ErrorMessage, MessageBoxButtons.Ok, MessageBoxIcon.Error);
         msgbox.Show();
         return;
@@ -227,7 +233,7 @@ namespace TDXGui.NavigationPages
 
       // The reply is written to the stream opened by DownloadButton_Click, then the stream is
       // closed and cleared, so exactly one download may be in flight at a time.
-      if (response.CMD == Commands.LoadXMLSpec)
+      if (response.CMD == Commands.LoadXMLSpec && _downloadstream != null)
       {
         var bytes = new UTF8Encoding().GetBytes(response.Result);
         _downloadstream.Write(bytes, 0, bytes.Length);
@@ -331,6 +337,11 @@ namespace TDXGui.NavigationPages
     /// </summary>
     private void DownloadButton_Click(object sender, RoutedEventArgs e)
     {
+      // A download still waiting for its reply gives up its file to the new one.
+      if (_downloadstream != null)
+      {
+        _downloadstream.Close();
+      }
       _downloadstream = null;
       XMLSpec spec = (XMLSpec)SystemHistoryDataGrid.SelectedItem;
       SaveFileDialog sfd = new SaveFileDialog() { DefaultExt = ".xml", Filter = "XML Files|*.xml|All Files|*.*", FilterIndex = 1 };

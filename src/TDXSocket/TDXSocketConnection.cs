@@ -104,6 +104,10 @@ namespace TDXGui.TDXSocket
 
         private bool waitingForResponce = false;
         System.Threading.Timer WatingForResponceTimeOutTimer = null;
+        /// <summary>
+        /// Held in a field so the pending reconnect is not collected before it fires.
+        /// </summary>
+        Timer reconnectTimer = null;
 
         #endregion
         #region konstruktor
@@ -219,7 +223,11 @@ namespace TDXGui.TDXSocket
         {
             if (streamsocket != null)
             {
-                streamsocket.Shutdown(SocketShutdown.Both);
+                // A socket that never connected cannot be shut down.
+                if (streamsocket.Connected)
+                {
+                    streamsocket.Shutdown(SocketShutdown.Both);
+                }
                 streamsocket.Close(10);
                 streamsocket.Dispose();
             }
@@ -243,8 +251,13 @@ namespace TDXGui.TDXSocket
                     e.Completed += OnRecivedCompleted;
 
                     Socket s = (Socket)e.UserToken;
-                    s.ReceiveAsync(e);
+                    // A receive that completes at once raises no Completed event.
+                    if (!s.ReceiveAsync(e)) OnRecivedCompleted(s, e);
 
+                    // The timers of an earlier connection are stopped before new ones start.
+                    if (SystemStatusTimer != null) SystemStatusTimer.Dispose();
+                    if (CheckConnetionTimer != null) CheckConnetionTimer.Dispose();
+                    if (WatingForResponceTimeOutTimer != null) WatingForResponceTimeOutTimer.Dispose();
                     SystemStatusTimer = new Timer(new TimerCallback(SystemStatus));
                     SystemStatusTimer.Change(SYSTEMSTATUSINTERVAL, SYSTEMSTATUSINTERVAL);
 
@@ -259,7 +272,14 @@ namespace TDXGui.TDXSocket
                 else  if (AutoReconnect)
                 {
                     DisconnectCallback();
-                }                
+                }
+                else
+                {
+                    // Without a reconnect the failed socket is still released, so a later Connect
+                    // opens a new one.
+                    msgsocket.Dispose();
+                    msgsocketActive = false;
+                }
 
                 Caller.Dispatcher.BeginInvoke(new MsgConnectionChangeDelegate(MsgConnectionChange), e.SocketError == SocketError.Success);
             }
@@ -279,7 +299,7 @@ namespace TDXGui.TDXSocket
                     e.Completed += OnStreamRecivedCompleted;
                     Socket s = (Socket)e.UserToken;
                     _isStreaming = true;                    
-                    s.ReceiveAsync(e);
+                    if (!s.ReceiveAsync(e)) OnStreamRecivedCompleted(s, e);
                 }
                 else
                 {
@@ -319,8 +339,8 @@ namespace TDXGui.TDXSocket
         {
             if (!msgsocket.Connected)
             {
-                // state is null here because the timer was built with the one-argument
-                // constructor.
+                // state is this timer itself, because the one-argument constructor passes the new
+                // timer as its state.
                 Timer t = (System.Threading.Timer)state;
                 t.Dispose();
                 Caller.Dispatcher.BeginInvoke(new MsgConnectionChangeDelegate(MsgConnectionChange), false);
@@ -337,16 +357,9 @@ namespace TDXGui.TDXSocket
             {
                 if (connectionWarning > 5)
                 {
-                    Timer t = (System.Threading.Timer)state;
-                    t.Dispose();
-                    Caller.Dispatcher.BeginInvoke(new MsgConnectionChangeDelegate(MsgConnectionChange), false);
-
-                    if (AutoReconnect)
-                    {
-                        DisconnectCallback();
-                    }
-
-                    ClearRequestList();
+                    // Only the stream link is reported down; the message link keeps running.
+                    connectionWarning = 0;
+                    Caller.Dispatcher.BeginInvoke(new StreamConnectionChangeDelegate(StreamConnectionChange), false);
                 }
                 else
                 {
@@ -525,7 +538,7 @@ namespace TDXGui.TDXSocket
                     // Runs even after a parse error, so one bad response does not stop reception.
                     // A zero-byte read means the peer closed, and no further receive is posted.
                     Socket s = (Socket)e.UserToken;
-                    s.ReceiveAsync(e); // start another recive
+                    if (!s.ReceiveAsync(e)) OnRecivedCompleted(s, e); // start another recive
 
                     SendRequestFromList();
                 }
@@ -574,7 +587,7 @@ namespace TDXGui.TDXSocket
                     try
                     {
                         Socket s = (Socket)e.UserToken;
-                        s.ReceiveAsync(e); // start another recive
+                        if (!s.ReceiveAsync(e)) OnStreamRecivedCompleted(s, e); // start another recive
                     }
                     catch (Exception)
                     {
@@ -651,6 +664,11 @@ namespace TDXGui.TDXSocket
             lock (SendRequestListLock)
             {
                 WatingForResponceTimeOutTimer.Change(-1, -1);
+                // The reply or a clear may have emptied the queue just before the time-out fired.
+                if (TDXRequestList.Count == 0)
+                {
+                    return;
+                }
                 cmd = TDXRequestList[0].CMD;
             }
 
@@ -708,13 +726,16 @@ namespace TDXGui.TDXSocket
         // are there active requests and waiting requests or just status requests ?
         bool RequestStatusInList()
         {
-            foreach (TDXRequest request in TDXRequestList)
+            lock (SendRequestListLock)
             {
-                if (RequestStatus(request))
+                foreach (TDXRequest request in TDXRequestList)
                 {
-                    return true;
-                }
+                    if (RequestStatus(request))
+                    {
+                        return true;
+                    }
 
+                }
             }
             return false;
         }
@@ -786,6 +807,8 @@ namespace TDXGui.TDXSocket
                 catch (Exception Exception)
                 {
                     Console.WriteLine(Exception.Message);
+                    // The sender learns of the failure the same way as of a dropped link.
+                    Caller.Dispatcher.BeginInvoke(new StreamConnectionChangeDelegate(StreamConnectionChange), false);
                 }
                 
             }
@@ -851,7 +874,7 @@ namespace TDXGui.TDXSocket
             }
             // Reconnects once after CHECKCONNECTIONINTERVAL, and only if the user is still logged
             // in; a failed connect will schedule another attempt.
-            Timer reconnectTimer = new System.Threading.Timer(new System.Threading.TimerCallback(Reconnect), null, CHECKCONNECTIONINTERVAL, -1);
+            reconnectTimer = new System.Threading.Timer(new System.Threading.TimerCallback(Reconnect), null, CHECKCONNECTIONINTERVAL, -1);
         }
 
         private void Reconnect(object state)

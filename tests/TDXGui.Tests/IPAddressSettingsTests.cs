@@ -11,7 +11,7 @@ namespace TDXGui.Tests
     public class IPAddressSettingsTests
     {
         [Fact]
-        public void TheCopyEqualsItsSourceUntilAnAddressChanges()
+        public void TheCopyEqualsItsSourceUntilAnAddressOrASubUnitChanges()
         {
             IPAddressSettings source = new IPAddressSettings
             {
@@ -27,6 +27,10 @@ namespace TDXGui.Tests
             Assert.True(copy.isEqual(source));
 
             copy.Sub2Aux2IP = "10.2.0.5";
+            Assert.False(copy.isEqual(source));
+
+            copy = new IPAddressSettings(source);
+            copy.Sub1Present = true;
             Assert.False(copy.isEqual(source));
         }
 
