@@ -12,13 +12,11 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using System.Xml.Serialization;
 using TDXGui.DataModel;
-using System.Collections.Generic;
 using TDXGui;
 using System.Threading;
 using MessageBoxControl;
 using System.Windows.Data;
 using System.ComponentModel;
-using System.Windows.Controls;
 
 namespace TDXGui.NavigationPages
 {
@@ -297,7 +295,7 @@ namespace TDXGui.NavigationPages
         /// text. For Orders "1", "2" and "4" it returns 3; for an empty group it returns 1. Every
         /// Order must parse to match, so "01" never counts as 1.
         /// </summary>
-        private int Find_First_Free_Group_Number(CollectionViewGroup groups)
+        private int Find_First_Free_Group_Number(CollectionViewGroup group)
         {
             int count = 0;
             bool numberFound = false;
@@ -308,7 +306,7 @@ namespace TDXGui.NavigationPages
                 numberFound = false;
                 count++;
 
-                foreach (IPInput thisLine in groups.Items)
+                foreach (IPInput thisLine in group.Items)
                 {
                     if (thisLine.Order == count.ToString())
                     {
@@ -319,7 +317,7 @@ namespace TDXGui.NavigationPages
 
             } while(numberFound);
 
-            return (count);
+            return count;
 
         }
 
@@ -360,7 +358,7 @@ namespace TDXGui.NavigationPages
 
             ((App)App.Current).CurrentIPInput = (IPInput)IPUnitDataGrid.SelectedItem;
 
-            NavigationService.Navigate(new Uri(string.Format("Frontends setup"), UriKind.Relative));
+            NavigationService.Navigate(new Uri("Frontends setup", UriKind.Relative));
         }
 
         private void RemoveButtonUnit_Click(object sender, RoutedEventArgs e)

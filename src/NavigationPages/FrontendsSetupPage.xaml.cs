@@ -36,7 +36,7 @@ namespace TDXGui.NavigationPages
         private string EITInputAllreadyChosenAs;
         private string WhoUsesMeAsEITSource;
         private string _freqtext;
-        private string _symbotratetext;
+        private string _symbolratetext;
         private string _servicenametext;
         PrineriaResources _triaxresources = new PrineriaResources();
 
@@ -92,7 +92,7 @@ namespace TDXGui.NavigationPages
         /// </summary>
         public string SymbolRateText
         {
-            get { return _symbotratetext; }
+            get { return _symbolratetext; }
             set
             {
                 int symbolrate;
@@ -104,7 +104,7 @@ namespace TDXGui.NavigationPages
                 {
                     throw new ValidationException(string.Format(_triaxresources.Get("Validation_NotValidRange"), "Symbolrate", TDXGui.Resources.ConstValidationValues.Inputs_Symbolrate_Min, TDXGui.Resources.ConstValidationValues.Inputs_Symbolrate_Max));
                 }
-                _symbotratetext = value;
+                _symbolratetext = value;
                 NotifyPropertyChanged("SymbolRateText");
             }
         }
@@ -122,7 +122,7 @@ namespace TDXGui.NavigationPages
                 {
                     return;
                 }
-                if (value.ToString().Length > 16)
+                if (value.Length > 16)
                 {
                     UpdateButton.IsEnabled = false;
                     throw new ValidationException(string.Format(_triaxresources.Get("Validation_NotValidStringLength"), "Service name", "0", "16"));
@@ -190,7 +190,7 @@ namespace TDXGui.NavigationPages
         /// </summary>
         void UpdateGUI()
         {
-            string type;
+            string unit;
             if (((App)Application.Current).CurrentInputType == "FE")
             {
                 ServiceDatagrid.Columns[1].Visibility = Visibility.Collapsed;
@@ -204,17 +204,17 @@ namespace TDXGui.NavigationPages
                     // Unit 2.
                     if (((App)Application.Current).CurrentFrontEndSlot.Unit == "1")
                     {
-                        type = "Main unit";
+                        unit = "Main unit";
                     }
                     else if (((App)Application.Current).CurrentFrontEndSlot.Unit == "2")
                     {
-                        type = "Unit 1";
+                        unit = "Unit 1";
                     }
                     else
                     {
-                        type = "Unit 2";
+                        unit = "Unit 2";
                     }
-                    UnitSlotTitel.Text = type + " - Slot " + ((App)Application.Current).CurrentFrontEndSlot.Slot;
+                    UnitSlotTitel.Text = unit + " - Slot " + ((App)Application.Current).CurrentFrontEndSlot.Slot;
                 }
                 ResetButton.Visibility = Visibility.Visible;
                 // With no hardware installed, nothing can be submitted. Otherwise Submit follows
@@ -502,20 +502,20 @@ namespace TDXGui.NavigationPages
             {
                 if (((App)Application.Current).CurrentIPInput.Unit == "1")
                 {
-                    type = "Main unit";
+                    unit = "Main unit";
                 }
                 else if (((App)Application.Current).CurrentIPInput.Unit == "2")
                 {
-                    type = "Unit 1";
+                    unit = "Unit 1";
                 }
                 else
                 {
-                    type = "Unit 2";
+                    unit = "Unit 2";
                 }
                 // Column 1 (InputSid) stays hidden until an IP list without SDT arrives.
                 ServiceDatagrid.Columns[1].Visibility = Visibility.Collapsed;
                 ResetButton.Visibility = Visibility.Collapsed;
-                UnitSlotTitel.Text = type + " - Link " + ((App)Application.Current).CurrentIPInput.Link;
+                UnitSlotTitel.Text = unit + " - Link " + ((App)Application.Current).CurrentIPInput.Link;
                 FreqTextBox.Visibility = Visibility.Collapsed;
                 FreqTextBlock.Visibility = Visibility.Collapsed;
                 FrontendSetupTitel.Text = _triaxresources.Get("FrontendsSetup_IP");
@@ -910,13 +910,11 @@ namespace TDXGui.NavigationPages
                 }
                 else if (response.CMD == Commands.SaveIPInput)
                 {
-                    string string1 = response.Result;
                     // The save reply carries the new index wrapped in <Ipix> tags. Only the tags
                     // are stripped, and later requests use this index.
-                    string string2 = string1.Replace("<Ipix>", "");
-                    string string3 = string2.Replace("</Ipix>", "");
-                    IpixTextBox.Text = string3;
-                    ((App)Application.Current).CurrentIPInput.Ipix = string3;
+                    string ipix = response.Result.Replace("<Ipix>", "").Replace("</Ipix>", "");
+                    IpixTextBox.Text = ipix;
+                    ((App)Application.Current).CurrentIPInput.Ipix = ipix;
                     if (IsUpdate)
                     {
                         IsUpdate = false;
@@ -1027,9 +1025,9 @@ namespace TDXGui.NavigationPages
             {
                 // Status rows are found by name, Label1..Label12 and Value1..Value12. Entries
                 // beyond the twelfth are dropped.
-                TextBlock LableText = (TextBlock)this.FindName("Label" + i);
+                TextBlock LabelText = (TextBlock)this.FindName("Label" + i);
                 TextBlock ValueText = (TextBlock)this.FindName("Value" + i);
-                LableText.Text = status.Label;
+                LabelText.Text = status.Label;
                 ValueText.Text = status.Value;
                 i++;
                 if (i > 12)
@@ -1106,7 +1104,7 @@ namespace TDXGui.NavigationPages
                         firstComboItem = itm;
                         firstItem = false;
                     }
-                    if (((string)((itm)).Content).ToString() == value)
+                    if ((string)itm.Content == value)
                     {
                         foundIt = true;
                         comboBox.SelectedItem = itm;
@@ -1138,7 +1136,7 @@ namespace TDXGui.NavigationPages
                     firstComboItem = itm;
                     firstItem = false;
                 }
-                if (((string)((itm)).Tag).ToString() == value)
+                if ((string)itm.Tag == value)
                 {
                     foundIt = true;
                     comboBox.SelectedItem = itm;
@@ -1319,7 +1317,7 @@ namespace TDXGui.NavigationPages
                 {
                     // System and Modulation are sent by their displayed text. All other combos are
                     // sent by Tag, which matches how each one is restored on load.
-                    request.Params.Add(new Param { Identify = "System", Value = ((string)((ComboBoxItem)SystemComboBox.SelectedItem).Content).ToString() });
+                    request.Params.Add(new Param { Identify = "System", Value = (string)((ComboBoxItem)SystemComboBox.SelectedItem).Content });
                 }
                 request.Params.Add(new Param { Identify = "Channel", Value = GetSelectedChannel(ChannelComboBox) });
                 request.Params.Add(new Param { Identify = "ChannelFreq", Value = GetSelectedChannelFreq(ChannelComboBox) });
@@ -1331,48 +1329,48 @@ namespace TDXGui.NavigationPages
                 {
                     if (HDMIBitRateComboBox.SelectedItem != null)
                     {
-                        request.Params.Add(new Param { Identify = "Bitrate", Value = ((string)((ComboBoxItem)HDMIBitRateComboBox.SelectedItem).Tag).ToString() });
+                        request.Params.Add(new Param { Identify = "Bitrate", Value = (string)((ComboBoxItem)HDMIBitRateComboBox.SelectedItem).Tag });
                     }
                 }
                 else if (BitRateComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "Bitrate", Value = ((string)((ComboBoxItem)BitRateComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "Bitrate", Value = (string)((ComboBoxItem)BitRateComboBox.SelectedItem).Tag });
                 }
                 request.Params.Add(new Param { Identify = "VideoCombFilter", Value = VideoCombFilterCheckBox.IsChecked == true ? "true" : "false" });
 
                 if (ModulationComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "Modulation", Value = ((string)((ComboBoxItem)ModulationComboBox.SelectedItem).Content).ToString() });
+                    request.Params.Add(new Param { Identify = "Modulation", Value = (string)((ComboBoxItem)ModulationComboBox.SelectedItem).Content });
                 }
                 if (BandWidthComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "Bandwidth", Value = ((string)((ComboBoxItem)BandWidthComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "Bandwidth", Value = (string)((ComboBoxItem)BandWidthComboBox.SelectedItem).Tag });
                 }
                 if (PolarityComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "Polarity", Value = ((string)((ComboBoxItem)PolarityComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "Polarity", Value = (string)((ComboBoxItem)PolarityComboBox.SelectedItem).Tag });
                 }
                 request.Params.Add(new Param { Identify = "Symbolrate", Value = SymbolRateText });
                 if (EncodingComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "Encoding", Value = ((string)((ComboBoxItem)EncodingComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "Encoding", Value = (string)((ComboBoxItem)EncodingComboBox.SelectedItem).Tag });
                 }
                 if (AudioEncodingComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "AudioEncoding", Value = ((string)((ComboBoxItem)AudioEncodingComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "AudioEncoding", Value = (string)((ComboBoxItem)AudioEncodingComboBox.SelectedItem).Tag });
                 }
                 request.Params.Add(new Param { Identify = "ServiceName", Value = ServiceNameText });
                 if (DefaultLNBComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "UseDefaultLNB", Value = ((string)((ComboBoxItem)DefaultLNBComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "UseDefaultLNB", Value = (string)((ComboBoxItem)DefaultLNBComboBox.SelectedItem).Tag });
                 }
                 if (SatBandComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "SatBand", Value = ((string)((ComboBoxItem)SatBandComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "SatBand", Value = (string)((ComboBoxItem)SatBandComboBox.SelectedItem).Tag });
                 }
                 if (LNBTypeComboBox.SelectedItem != null)
                 {
-                    request.Params.Add(new Param { Identify = "LNBType", Value = ((string)((ComboBoxItem)LNBTypeComboBox.SelectedItem).Tag).ToString() });
+                    request.Params.Add(new Param { Identify = "LNBType", Value = (string)((ComboBoxItem)LNBTypeComboBox.SelectedItem).Tag });
                 }
                 request.Params.Add(new Param { Identify = "LOFLow", Value = LOFLowTextBox.Text });
                 request.Params.Add(new Param { Identify = "LOFHigh", Value = LOFHighTextBox.Text });
@@ -1722,7 +1720,7 @@ namespace TDXGui.NavigationPages
         private void PolarityComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Polarity "0" disables the DiSEqC button, matching the state set when loading.
-            if (((string)((ComboBoxItem)PolarityComboBox.SelectedItem).Tag).ToString() == "0")
+            if ((string)((ComboBoxItem)PolarityComboBox.SelectedItem).Tag == "0")
             {
                 DiSEqCButton.IsEnabled = false;
             }
@@ -1736,7 +1734,7 @@ namespace TDXGui.NavigationPages
         {
             // With the default LNB, band, type and LOF fields are hidden, but their values are
             // still sent by updateOK.
-            if (((string)((ComboBoxItem)DefaultLNBComboBox.SelectedItem).Tag).ToString() == "true")
+            if ((string)((ComboBoxItem)DefaultLNBComboBox.SelectedItem).Tag == "true")
             {
                 SatBandStackPanel.Visibility = Visibility.Collapsed;
                 LNBTypeStackPanel.Visibility = Visibility.Collapsed;
@@ -1758,14 +1756,14 @@ namespace TDXGui.NavigationPages
         {
             // Choosing a band loads preset LOF values and LNB type. Any band other than KU and C
             // gets the third preset.
-            if (((string)((ComboBoxItem)SatBandComboBox.SelectedItem).Tag).ToString() == "KU")
+            if ((string)((ComboBoxItem)SatBandComboBox.SelectedItem).Tag == "KU")
             {
                 UpdateCmbbxIndex(LNBTypeComboBox, "UNI");
                 LOFLowTextBox.Text = "9750";
                 LOFHighTextBox.Text = "10600";
                 LOFSwitchTextBox.Text = "11700";
             }
-            else if (((string)((ComboBoxItem)SatBandComboBox.SelectedItem).Tag).ToString() == "C")
+            else if ((string)((ComboBoxItem)SatBandComboBox.SelectedItem).Tag == "C")
             {
                 UpdateCmbbxIndex(LNBTypeComboBox, "Single");
                 LOFLowTextBox.Text = "5150";
@@ -1785,7 +1783,7 @@ namespace TDXGui.NavigationPages
         {
             // A universal LNB uses all three LOF values. Other types only need LOF low, so high
             // and switch are locked.
-            if (((string)((ComboBoxItem)LNBTypeComboBox.SelectedItem).Tag).ToString() == "UNI")
+            if ((string)((ComboBoxItem)LNBTypeComboBox.SelectedItem).Tag == "UNI")
             {
                 LOFLowTextBox.IsEnabled = true;
                 LOFHighTextBox.IsEnabled = true;
