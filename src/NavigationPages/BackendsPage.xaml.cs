@@ -11,7 +11,6 @@ using System.ComponentModel;
 using MessageBoxControl;
 using System.Windows.Media;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System;
 using TDXGui.Dialogs;
 using System.Windows.Browser;
@@ -351,8 +350,8 @@ namespace TDXGui.NavigationPages
                         double offset = 0;
                         StringReader xml = new StringReader(response.Result);
                         XmlSerializer serializer = new XmlSerializer(typeof(BackendsList));
-                        BackendsList obj = (BackendsList)serializer.Deserialize(xml);
-                        PagedCollectionView view = new PagedCollectionView(obj.SlotsRemovedEmpty);
+                        BackendsList backendsList = (BackendsList)serializer.Deserialize(xml);
+                        PagedCollectionView view = new PagedCollectionView(backendsList.SlotsRemovedEmpty);
                         // Rows are grouped by unit only in the TDX variant. TDH shows a flat list.
                         if (((App)App.Current).Resources["Variant"].ToString() == "TDX")
                             view.GroupDescriptions.Add(new PropertyGroupDescription("Unit"));
@@ -394,9 +393,9 @@ namespace TDXGui.NavigationPages
                         double offset = 0;
                         StringReader xml = new StringReader(response.Result);
                         XmlSerializer serializer = new XmlSerializer(typeof(IPOutputList));
-                        IPOutputList obj = (IPOutputList)serializer.Deserialize(xml);
+                        IPOutputList outputList = (IPOutputList)serializer.Deserialize(xml);
 
-                        PagedCollectionView view = new PagedCollectionView(obj.IPOutputs);
+                        PagedCollectionView view = new PagedCollectionView(outputList.IPOutputs);
                         view.GroupDescriptions.Add(new PropertyGroupDescription("Location"));
                         view.SortDescriptions.Add(new SortDescription("Location", ListSortDirection.Ascending));
                         // Sort keys apply in order: Location first, then Dummy, then IP.
@@ -476,12 +475,12 @@ namespace TDXGui.NavigationPages
 
                         // The placeholders are added to the list after the view is built and
                         // before it is bound to the grid.
-                        obj.IPOutputs.Add(obj0_0);
-                        obj.IPOutputs.Add(obj0_1);
-                        obj.IPOutputs.Add(obj1_0);
-                        obj.IPOutputs.Add(obj1_1);
-                        obj.IPOutputs.Add(obj2_0);
-                        obj.IPOutputs.Add(obj2_1);
+                        outputList.IPOutputs.Add(obj0_0);
+                        outputList.IPOutputs.Add(obj0_1);
+                        outputList.IPOutputs.Add(obj1_0);
+                        outputList.IPOutputs.Add(obj1_1);
+                        outputList.IPOutputs.Add(obj2_0);
+                        outputList.IPOutputs.Add(obj2_1);
 
                         // Same scroll preservation as for the unit grid.
                         offset = this.LinkDataGrid.getScrollPosition();
@@ -509,29 +508,29 @@ namespace TDXGui.NavigationPages
         /// "1","2","4" give 3; an empty group gives 1. The match is on the exact text, so an Order
         /// of "01" does not count as 1.
         /// </summary>
-        private int Find_First_Free_Group_Number(CollectionViewGroup groups)
+        private int Find_First_Free_Group_Number(CollectionViewGroup group)
         {
             int number = 0;
-            bool search = false;
+            bool found = false;
             do
             {
-                search = false;
+                found = false;
                 number++;
                 
-                // A group's Items is read as a read-only collection of objects and each one is
-                // cast to IPOutput, so a group holding any other item type would throw here.
-                foreach (IPOutput ipoutput in (ReadOnlyObservableCollection<object>)groups.Items)
+                // Each of the group's items is cast to IPOutput, so a group holding any other item
+                // type would throw here.
+                foreach (IPOutput ipoutput in group.Items)
                 {
                     
                     if (ipoutput.Order == number.ToString())
                     {
-                        search = true;
+                        found = true;
                         break;
                     }
                 }
-            } while (search);
+            } while (found);
 
-           return(number);
+           return number;
         }
 
         #endregion

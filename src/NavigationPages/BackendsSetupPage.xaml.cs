@@ -123,10 +123,10 @@ namespace TDXGui.NavigationPages
             }
         }
 
-        private string _symbotratetext;
+        private string _symbolratetext;
         public string SymbolRateText
         {
-            get { return _symbotratetext; }
+            get { return _symbolratetext; }
             set
             {
                 if (!(Int32.TryParse(value, out int temp)))
@@ -143,7 +143,7 @@ namespace TDXGui.NavigationPages
                         throw new ValidationException(String.Format(_triaxresources.Get("Validation_NotValidRange"), "Symbolrate", ConstValidationValues.Outputs_Symbolrate_Min, ConstValidationValues.Outputs_Symbolrate_Max));
                     }
                 }
-                _symbotratetext = value;
+                _symbolratetext = value;
                 UpdateSubmitButton();
                 NotifyPropertyChanged("SymbolRateText");
             }
@@ -272,22 +272,22 @@ namespace TDXGui.NavigationPages
             if (tempUsedBitRate != 0)
             {
                  //Changes the color of the progressbar by finding the positions on the scale
-                double precentageused = (100 * (double)tempUsedBitRate) / PayloadProgressbar.Maximum;
+                double percentageUsed = (100 * (double)tempUsedBitRate) / PayloadProgressbar.Maximum;
                 
                 GradientStop green = new GradientStop();
                 green.Color = Colors.Green;
                 // Each stop offset is threshold divided by usage, so the colour bands sit at fixed
                 // load levels however full the bar is. For example, with a threshold of 80 and
                 // usage of 90 percent, the green stop lies at 0.89 of the filled length.
-                green.Offset = Math.Round(ConstValues.Outputs_eigthyPercentLoad / precentageused, 2);
+                green.Offset = Math.Round(ConstValues.Outputs_eigthyPercentLoad / percentageUsed, 2);
 
                 GradientStop yellow = new GradientStop();
                 yellow.Color = Colors.Yellow;
-                yellow.Offset = Math.Round(ConstValues.Outputs_ninetyPercentLoad / precentageused, 2);
+                yellow.Offset = Math.Round(ConstValues.Outputs_ninetyPercentLoad / percentageUsed, 2);
 
                 GradientStop orange = new GradientStop();
                 orange.Color = Colors.Orange;
-                orange.Offset = Math.Round(ConstValues.Outputs_ninetyfivePercentLoad / precentageused, 2);
+                orange.Offset = Math.Round(ConstValues.Outputs_ninetyfivePercentLoad / percentageUsed, 2);
 
                 GradientStop red = new GradientStop();
                 red.Color = Colors.Red;
@@ -297,25 +297,25 @@ namespace TDXGui.NavigationPages
                 // Only the stops up to the current load band are added, and the last one is pushed
                 // to offset 1. The filled part therefore ends in the colour of the band the load
                 // is in.
-                if (precentageused < ConstValues.Outputs_eigthyPercentLoad)
+                if (percentageUsed < ConstValues.Outputs_eigthyPercentLoad)
                 {
                     green.Offset = 1;
                     gsc.Add(green);
                 }     
-                else if (precentageused < ConstValues.Outputs_ninetyPercentLoad)
+                else if (percentageUsed < ConstValues.Outputs_ninetyPercentLoad)
                 {
                     yellow.Offset = 1;
                     gsc.Add(green);
                     gsc.Add(yellow);
                 }
-                else if (precentageused < ConstValues.Outputs_ninetyfivePercentLoad)
+                else if (percentageUsed < ConstValues.Outputs_ninetyfivePercentLoad)
                 {
                     orange.Offset = 1;
                     gsc.Add(green);
                     gsc.Add(yellow);
                     gsc.Add(orange);
                 }
-                else if (precentageused < 100)
+                else if (percentageUsed < 100)
                 {
                     red.Offset = 1;
                     gsc.Add(green);
@@ -344,9 +344,8 @@ namespace TDXGui.NavigationPages
             labeltb1.Text = "Max payload";
             // Maximum is divided by 1000 and shown with one decimal. For example, a Maximum of
             // 38000 is displayed as "38.0 Mb/s".
-            double test = (double) PayloadProgressbar.Maximum / 1000;
-            valuetb1.Text = ((float) test).ToString("0.0") + " Mb/s";
-            return;
+            double megabits = PayloadProgressbar.Maximum / 1000;
+            valuetb1.Text = ((float) megabits).ToString("0.0") + " Mb/s";
 
 
 
@@ -486,18 +485,18 @@ namespace TDXGui.NavigationPages
                 UpdateCmbbxIndex(AudioLevelComboBox, backendpal.AudioLevel);
                 //*************** PreSubTitle ********************
 
-                AutoCompleteBox tempACB = new AutoCompleteBox();
-                tempACB.ItemsSource = choices;
+                AutoCompleteBox tempACBPreSub = new AutoCompleteBox();
+                tempACBPreSub.ItemsSource = choices;
 
-                tempACB.Width = 207;
-                tempACB.Height = 27;
-                tempACB.MinimumPopulateDelay = 100;
-                tempACB.MinimumPrefixLength = 0;
-                tempACB.Style = Application.Current.Resources["EditableComboStyle"] as Style;
+                tempACBPreSub.Width = 207;
+                tempACBPreSub.Height = 27;
+                tempACBPreSub.MinimumPopulateDelay = 100;
+                tempACBPreSub.MinimumPrefixLength = 0;
+                tempACBPreSub.Style = Application.Current.Resources["EditableComboStyle"] as Style;
 
-                tempACB.Text = backendpal.PreSubTitle.ToString();
-                tempACB.Margin = new Thickness(0, 0, 0, 0);
-                PreSubtitlingList.Items.Add(tempACB);
+                tempACBPreSub.Text = backendpal.PreSubTitle.ToString();
+                tempACBPreSub.Margin = new Thickness(0, 0, 0, 0);
+                PreSubtitlingList.Items.Add(tempACBPreSub);
 
                 //*************** AltSubtitle ********************
 
@@ -1252,12 +1251,12 @@ namespace TDXGui.NavigationPages
 
             //find selected channelname for each output (if any)
            
-            string selectedOutputFreq = GetSelectedChannel(ChannelComboBox);
+            string selectedOutputChannel = GetSelectedChannel(ChannelComboBox);
 
             //adds the current output frequency
-            if (("1" == ((App)Application.Current).CurrentBackEndSlot.Output) && (!selectedOutputFreq.Equals(outputChannelName_orig)))
+            if (("1" == ((App)Application.Current).CurrentBackEndSlot.Output) && (!selectedOutputChannel.Equals(outputChannelName_orig)))
             { 
-                outputChannelName[0] = selectedOutputFreq;
+                outputChannelName[0] = selectedOutputChannel;
 
                 // The plan is rebuilt from the selected system, so channel numbers here match
                 // those shown in the channel combo.
@@ -1274,36 +1273,36 @@ namespace TDXGui.NavigationPages
                     channelsBase = channellist.CurrentDVBT;
                 }
 
-                int index1 = 0;
+                int selectedChannelNumber = 0;
                 // finds selected channelnumber
                 foreach (ChannelListElement tempchannellist in channelsBase)
                 {
-                    // Until the selected channel is passed, index1 is 0. Entries numbered 1 to 3
-                    // can then briefly fill slots before being overwritten, which assumes the list
-                    // is ordered by channel number.
-                    if (selectedOutputFreq == tempchannellist.ChannelString)
+                    // Until the selected channel is passed, selectedChannelNumber is 0. Entries
+                    // numbered 1 to 3 can then briefly fill slots before being overwritten, which
+                    // assumes the list is ordered by channel number.
+                    if (selectedOutputChannel == tempchannellist.ChannelString)
                     {
-                        index1 = tempchannellist.ChannelNumber;
+                        selectedChannelNumber = tempchannellist.ChannelNumber;
                         continue;
                     }
-                    if (1 + index1 == tempchannellist.ChannelNumber)
+                    if (1 + selectedChannelNumber == tempchannellist.ChannelNumber)
                     {
                         outputChannelName[1] = tempchannellist.ChannelString;
                         continue;
                     }
-                    if (2 + index1 == tempchannellist.ChannelNumber)
+                    if (2 + selectedChannelNumber == tempchannellist.ChannelNumber)
                     {
                         outputChannelName[2] = tempchannellist.ChannelString;
                         continue;
                     }
-                    if (3 + index1 == tempchannellist.ChannelNumber)
+                    if (3 + selectedChannelNumber == tempchannellist.ChannelNumber)
                     {
                         outputChannelName[3] = tempchannellist.ChannelString;
                         continue;
                     }
                 }
 
-                int index = 0;
+                int origChannelNumber = 0;
                 string[] outputUsedChannelName = new string[] { "", "", "", ""};
 
                 // The same walk from the loaded channel gives the channels this slot already
@@ -1314,20 +1313,20 @@ namespace TDXGui.NavigationPages
                 {
                     if (outputChannelName_orig == tempchannellist.ChannelString)
                     {
-                        index = tempchannellist.ChannelNumber;
+                        origChannelNumber = tempchannellist.ChannelNumber;
                         continue;
                     }
-                    if (1 + index == tempchannellist.ChannelNumber && outputsEnabled_orig[1]) 
+                    if (1 + origChannelNumber == tempchannellist.ChannelNumber && outputsEnabled_orig[1]) 
                     {
                         outputUsedChannelName[1] = tempchannellist.ChannelString;
                         continue;
                     }
-                    if (2 + index == tempchannellist.ChannelNumber && outputsEnabled_orig[2])
+                    if (2 + origChannelNumber == tempchannellist.ChannelNumber && outputsEnabled_orig[2])
                     {
                         outputUsedChannelName[2] = tempchannellist.ChannelString;
                         continue;
                     }
-                    if (3 + index == tempchannellist.ChannelNumber && outputsEnabled_orig[3])
+                    if (3 + origChannelNumber == tempchannellist.ChannelNumber && outputsEnabled_orig[3])
                     {
                         outputUsedChannelName[3] = tempchannellist.ChannelString;
                         continue;
@@ -1359,7 +1358,7 @@ namespace TDXGui.NavigationPages
 
                             if (!collisionFound)
                             { 
-                                collisionString = _triaxresources.Get("BackendsSetupPage_CollisionByChosing_Part1") + " " + selectedOutputFreq + " " + _triaxresources.Get("BackendsSetupPage_CollisionByChosing_Part2");
+                                collisionString = _triaxresources.Get("BackendsSetupPage_CollisionByChosing_Part1") + " " + selectedOutputChannel + " " + _triaxresources.Get("BackendsSetupPage_CollisionByChosing_Part2");
                             }
                         }
                     }
@@ -1369,19 +1368,19 @@ namespace TDXGui.NavigationPages
             { 
                 // Output "2" maps to index 1. Output must parse as an integer from 1 to 4, or this
                 // throws.
-                bool outputDisabled = outputsEnabled_orig[Int32.Parse(((App)Application.Current).CurrentBackEndSlot.Output) - 1];
+                bool outputEnabled = outputsEnabled_orig[Int32.Parse(((App)Application.Current).CurrentBackEndSlot.Output) - 1];
                 // True means the box is unchecked, so the output is enabled. The warning is shown
                 // only when an output that was idle is being enabled onto a channel that is
                 // already in use.
-                bool isdisabled = !DisabledOutput.IsChecked.Value;
+                bool isEnabled = !DisabledOutput.IsChecked.Value;
 
-                if (outputDisabled != isdisabled)
+                if (outputEnabled != isEnabled)
                 {
-                    if (!outputDisabled)
+                    if (!outputEnabled)
                     { 
                         foreach (ChannelUsageModel tempchanneloccupied in CurrentChannelUsageList)
                         {
-                            if (selectedOutputFreq == tempchanneloccupied.Channel)
+                            if (selectedOutputChannel == tempchanneloccupied.Channel)
                             {
                                 collisionString = _triaxresources.Get("BackendsSetupPage_CollisionByEnabling");
                             }
@@ -1427,14 +1426,14 @@ namespace TDXGui.NavigationPages
                 tdxRequest.CMD = Commands.SaveBackendPAL;
                 // Each list holds the single AutoCompleteBox added on load. Submitting before a
                 // PAL load has populated the lists throws on First().
-                tdxRequest.Params.Add(new Param { Identify = "PreAudio", Value = ((AutoCompleteBox)PreAudioList.Items.First()).Text.ToString() });
-                tdxRequest.Params.Add(new Param { Identify = "AltAudio", Value = ((AutoCompleteBox)AltAudioList.Items.First()).Text.ToString() });
+                tdxRequest.Params.Add(new Param { Identify = "PreAudio", Value = ((AutoCompleteBox)PreAudioList.Items.First()).Text });
+                tdxRequest.Params.Add(new Param { Identify = "AltAudio", Value = ((AutoCompleteBox)AltAudioList.Items.First()).Text });
                 tdxRequest.Params.Add(new Param { Identify = "AudioSystem", Value = ((ComboBoxItem)AudioComboBox.SelectedItem).Tag.ToString() });
                 
                 tdxRequest.Params.Add(new Param { Identify = "AudioLevel", Value = ((ComboBoxItem)AudioLevelComboBox.SelectedItem).Tag.ToString() });
 
-                tdxRequest.Params.Add(new Param { Identify = "PreSubTitle", Value = ((AutoCompleteBox)PreSubtitlingList.Items.First()).Text.ToString() });
-                tdxRequest.Params.Add(new Param { Identify = "AltSubTitle", Value = ((AutoCompleteBox)AltSubtitlingList.Items.First()).Text.ToString() });
+                tdxRequest.Params.Add(new Param { Identify = "PreSubTitle", Value = ((AutoCompleteBox)PreSubtitlingList.Items.First()).Text });
+                tdxRequest.Params.Add(new Param { Identify = "AltSubTitle", Value = ((AutoCompleteBox)AltSubtitlingList.Items.First()).Text });
                 tdxRequest.Params.Add(new Param { Identify = "SubTitleType", Value = ((ComboBoxItem)SubtitlingTypeComboBox.SelectedItem).Tag.ToString() });
                 
                 
@@ -1537,37 +1536,37 @@ namespace TDXGui.NavigationPages
                 return 0;
             }
 
-            int temp;
-            if (!Int32.TryParse(Symbolrate, out temp))
+            int symbolRateValue;
+            if (!Int32.TryParse(Symbolrate, out symbolRateValue))
             {
                 return 0;
             }
 
-            int tempvalue = 0;
+            int bitsPerSymbol = 0;
             if (QAMMode == "16-QAM")
             {
-                tempvalue = 4;
+                bitsPerSymbol = 4;
             }
             else if (QAMMode == "32-QAM")
             {
-                tempvalue = 5;
+                bitsPerSymbol = 5;
             }
             else if (QAMMode == "64-QAM")
             {
-                tempvalue = 6;
+                bitsPerSymbol = 6;
             }
             else if (QAMMode == "128-QAM")
             {
-                tempvalue = 7;
+                bitsPerSymbol = 7;
             }
             else if (QAMMode == "256-QAM")
             {
-                tempvalue = 8;
+                bitsPerSymbol = 8;
             }
 
             // The product is rounded to the nearest integer. The unit of the result is the one
             // used by the progress bar and by UsedBitRate.
-            double value = temp * tempvalue * ConstValues.Outputs_QAM_drints;
+            double value = symbolRateValue * bitsPerSymbol * ConstValues.Outputs_QAM_drints;
 
             return (int) Math.Round(value, 0);
         }

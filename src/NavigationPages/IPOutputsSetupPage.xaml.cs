@@ -129,7 +129,7 @@ namespace TDXGui.NavigationPages
 				ipOutput = (DataModel.IPOutput)ser.Deserialize(sr);
 				// The backend sends RTP as the text "True" or "False"; anything else leaves the
 				// box unchecked.
-				RTPEnableCheckBox.IsChecked = (ipOutput.RTP == "True" ? true : false);
+				RTPEnableCheckBox.IsChecked = ipOutput.RTP == "True";
 				IPAddressTextBox.Text = ipOutput.IP;
 				IPPortTextBox.Text = ipOutput.Port;
 				// The Submit text is turned red only after an output has loaded, so a Default
@@ -140,13 +140,10 @@ namespace TDXGui.NavigationPages
 			}
 			if (response.CMD == TDXGui.DataModel.Commands.SaveIPOutput)
 			{
-				String result = response.Result;
 				// The reply carries the new index wrapped in Ipix tags. It is stored before the
 				// services are saved, so that the SaveIPServices request below carries the
 				// up-to-date index.
-				String newResult = result.Replace("<Ipix>", "");
-				newResult = newResult.Replace("</Ipix>", "");
-				((App)Application.Current).CurrentIPOutput.Ipix = newResult;
+				((App)Application.Current).CurrentIPOutput.Ipix = response.Result.Replace("<Ipix>", "").Replace("</Ipix>", "");
 
 				// We have to save IPservices too					
 				if (currentSelectedOutputServiceListrequest != null)
@@ -207,23 +204,23 @@ namespace TDXGui.NavigationPages
 		#region Gui
 		private void UpdateGUI()
 		{
-			string result;
+			string unit;
 			// Unit "1" maps to Main unit and "2" to Unit 1; every other value, not only "3", shows
 			// as Unit 2.
 			if (((App)Application.Current).CurrentIPOutput.Unit == "1")
 			{
-				result = "Main unit";
+				unit = "Main unit";
 			}
 			else if (((App)Application.Current).CurrentIPOutput.Unit == "2")
 			{
-				result = "Unit 1";
+				unit = "Unit 1";
 			}
 			else
 			{
-				result = "Unit 2";
+				unit = "Unit 2";
 			}
 
-			UnitSlotTitel.Text = result + " - Link " + ((App)Application.Current).CurrentIPOutput.Link + " - Output " + ((App)Application.Current).CurrentIPOutput.Order;
+			UnitSlotTitel.Text = unit + " - Link " + ((App)Application.Current).CurrentIPOutput.Link + " - Output " + ((App)Application.Current).CurrentIPOutput.Order;
 		}
 		#endregion
 		#region UserInput
@@ -427,8 +424,8 @@ namespace TDXGui.NavigationPages
 		/// </summary>
 		private bool validateIPPort(string port)
 		{
-			int ip;
-			if (int.TryParse(port, out ip) && ip > 0 && ip <= 65535)
+			int portNumber;
+			if (int.TryParse(port, out portNumber) && portNumber > 0 && portNumber <= 65535)
 			{
 				return true;
 			}

@@ -128,18 +128,18 @@ namespace TDXGui.NavigationPages
         /// Returns the lowest Order from 1 upward that no item in the group uses, compared as
         /// strings. For orders "1", "2", "4" it returns 3; an empty group gives 1.
         /// </summary>
-        private int Find_First_Free_Group_Number(CollectionViewGroup groups)
+        private int Find_First_Free_Group_Number(CollectionViewGroup group)
         {
-            int Group = 0;
+            int number = 0;
             bool Found;
             
             do
             {
                 Found = false;
-                Group++;
-                foreach (IPOutput output in groups.Items)
+                number++;
+                foreach (IPOutput output in group.Items)
                 {
-                    if (output.Order == Group.ToString())
+                    if (output.Order == number.ToString())
                     {
                         Found = true;
                         break;
@@ -147,7 +147,7 @@ namespace TDXGui.NavigationPages
                 }
             } while (Found);
 
-            return Group;
+            return number;
         }
 
         private void SetupButtonUnit_Click(object sender, RoutedEventArgs e)

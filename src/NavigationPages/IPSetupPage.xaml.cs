@@ -393,7 +393,6 @@ namespace TDXGui.NavigationPages
 
         private void ShowIPServiceListWindow()
         {
-            List<string> streamServiceList = new List<string>();
             List<string> ServiceSIDList = new List<string>();
             List<string> OutSIDList = new List<string>();
             if (CurrentStream.ServiceID != null)
@@ -484,14 +483,14 @@ namespace TDXGui.NavigationPages
 
                 if (this.OutputPrio.Streams.Count > 1)
                 {
-                    IPStream lastStrem = this.OutputPrio.Streams[this.OutputPrio.Streams.Count - 2];
+                    IPStream lastStream = this.OutputPrio.Streams[this.OutputPrio.Streams.Count - 2];
 
                     // An address the user typed wrong is stored as typed, so only a well-formed one
                     // is counted on from.
                     IPAddress lastAddress;
-                    if (lastStrem.IP != null && IPAddress.TryParse(lastStrem.IP, out lastAddress) && lastStrem.IP.Split('.').Length == 4)
+                    if (lastStream.IP != null && IPAddress.TryParse(lastStream.IP, out lastAddress) && lastStream.IP.Split('.').Length == 4)
                     {
-                        string[] split = ((string)lastStrem.IP).Split(new Char[] { '.' });
+                        string[] split = lastStream.IP.Split(new Char[] { '.' });
                         uint ip = (uint.Parse(split[0]) << 24) + (uint.Parse(split[1]) << 16) + (uint.Parse(split[2]) << 8) + uint.Parse(split[3]);
                         ip++;
 
@@ -504,9 +503,9 @@ namespace TDXGui.NavigationPages
 
                     // The port is copied only when the edited stream has none, so a port the user
                     // entered is kept.
-                    if (this.CurrentStream.Port == null && lastStrem.Port != null)
+                    if (this.CurrentStream.Port == null && lastStream.Port != null)
                     {
-                        this.CurrentStream.Port = lastStrem.Port;
+                        this.CurrentStream.Port = lastStream.Port;
                     }
                 }
 
@@ -617,7 +616,7 @@ namespace TDXGui.NavigationPages
                 return false;
             }
 
-            int[] slitIpParts = new int[4] { -1, -1, -1, -1 };
+            int[] ipParts = new int[4] { -1, -1, -1, -1 };
 
             string[] items = ip.Split(new char[] { '.' });
             if (items.Length == 4)
@@ -628,7 +627,7 @@ namespace TDXGui.NavigationPages
                     // An empty part such as "239..1.1" is rejected before int.Parse runs.
                     if (splitIpPart.Length > 0)
                     {
-                        slitIpParts[index++] = int.Parse(splitIpPart);
+                        ipParts[index++] = int.Parse(splitIpPart);
                     }
                     else
                     {
@@ -639,22 +638,22 @@ namespace TDXGui.NavigationPages
 
                 // Only multicast addresses are accepted: first octet 224 to 239, other octets 0 to
                 // 255.
-                if (slitIpParts[0] >= 224 && slitIpParts[0] <= 239 &&
-                    slitIpParts[1] >= 0 && slitIpParts[1] <= 255 &&
-                    slitIpParts[2] >= 0 && slitIpParts[2] <= 255 &&
-                    slitIpParts[3] >= 0 && slitIpParts[3] <= 255)
+                if (ipParts[0] >= 224 && ipParts[0] <= 239 &&
+                    ipParts[1] >= 0 && ipParts[1] <= 255 &&
+                    ipParts[2] >= 0 && ipParts[2] <= 255 &&
+                    ipParts[3] >= 0 && ipParts[3] <= 255)
                 {
                     if (OutputPrio.ReservedIP.Length > 0)
                     {
-                        long retIPv4 = 0;
+                        long reservedIPv4 = 0;
                         long ipv4 = (uint.Parse(items[0]) << 24) + (uint.Parse(items[1]) << 16) + (uint.Parse(items[2]) << 8) + uint.Parse(items[3]);
 
                         string[] IpItems = OutputPrio.ReservedIP.Split(new char[] { '.' });
                         if (IpItems.Length == 4)
                         {
-                            retIPv4 = (uint.Parse(IpItems[0]) << 24) + (uint.Parse(IpItems[1]) << 16) + (uint.Parse(IpItems[2]) << 8) + uint.Parse(IpItems[3]);
+                            reservedIPv4 = (uint.Parse(IpItems[0]) << 24) + (uint.Parse(IpItems[1]) << 16) + (uint.Parse(IpItems[2]) << 8) + uint.Parse(IpItems[3]);
 
-                            if (ipv4 >= retIPv4 && ipv4 <= retIPv4 + 511)
+                            if (ipv4 >= reservedIPv4 && ipv4 <= reservedIPv4 + 511)
                             {
                                 errorMsg = _triaxresources.Get("FrontendsSetup_IPAdress_Conflicts_Reserved");
                                 return false;
