@@ -215,7 +215,7 @@ namespace TDXGui.NavigationPages
                         // The device ended the session. mMMIOpen is cleared first so
                         // OnNavigatedFrom, which runs during this navigation, does not send a
                         // second close.
-                        NavigationService.Navigate(new Uri(("CA-Modules setup"), UriKind.Relative));
+                        NavigationService.Navigate(new Uri("CA-Modules setup", UriKind.Relative));
                     }
                     else if (result.Message is MmiMessageEnq)
                     {
@@ -343,11 +343,8 @@ namespace TDXGui.NavigationPages
 
                         MMIStackPanel.Children.Add(new TextBlock() { Text = MenuList.SubTitleText, Style = (Style)System.Windows.Application.Current.Resources["PrineriaMMISubTitleTextStyle"] });
 
-                        // The count is only incremented; nothing reads it.
-                        int count = 0;
                         foreach (string ChoiceText in MenuList.TextList)
                         {
-                            count++;
                             MMIStackPanel.Children.Add(new TextBlock() { Text = ChoiceText, Style = (Style)System.Windows.Application.Current.Resources["PrineriaMMITextStyle"] });
                         }
                         
@@ -468,7 +465,7 @@ namespace TDXGui.NavigationPages
 
             // The tag is the 1-based choice number, or 0 for Cancel on a menu and for OK on a
             // list.
-            int ButtonTag = (int)((Control)buttonSender).Tag;
+            int ButtonTag = (int)buttonSender.Tag;
 
             TDXRequest tdxrequest = new TDXRequest();
             tdxrequest.CMD = Commands.TransferCAModuleMMI;
@@ -588,7 +585,7 @@ namespace TDXGui.NavigationPages
         /// </summary>
         private void closePage()
         {
-            NavigationService.Navigate(new Uri(("CA-Modules setup"), UriKind.Relative));
+            NavigationService.Navigate(new Uri("CA-Modules setup", UriKind.Relative));
         }
 
         private void BackButton_Click(object sender, RoutedEventArgs e)

@@ -267,14 +267,14 @@ namespace TDXGui.NavigationPages
         {
             bool found = false;
             bool first = true;
-            ChannelListElement fistItem = null;
+            ChannelListElement firstItem = null;
             if (comboBox.Items != null)
             {
                 foreach (ChannelListElement item in comboBox.Items)
                 {
                     if (first)
                     {
-                        fistItem = item;
+                        firstItem = item;
                         first = false;
                     }
                     if (item.ChannelString == value)
@@ -286,7 +286,7 @@ namespace TDXGui.NavigationPages
                 }
                 if (!found)
                 {
-                    comboBox.SelectedItem = fistItem;
+                    comboBox.SelectedItem = firstItem;
                 }
             }
 
@@ -299,14 +299,14 @@ namespace TDXGui.NavigationPages
         {
             bool found = false;
             bool first = true;
-            ComboBoxItem fistItem = null;
+            ComboBoxItem firstItem = null;
             if (comboBox.Items != null)
             {
                 foreach (ComboBoxItem item in comboBox.Items)
                 {
                     if (first)
                     {
-                        fistItem = item;
+                        firstItem = item;
                         first = false;
                     }
                     if (item.Content.ToString() == value)
@@ -318,7 +318,7 @@ namespace TDXGui.NavigationPages
                 }
                 if (!found)
                 {
-                    comboBox.SelectedItem = fistItem;
+                    comboBox.SelectedItem = firstItem;
                 }
             }
 
@@ -333,12 +333,12 @@ namespace TDXGui.NavigationPages
         {
             bool found = false;
             bool first = true;
-            ComboBoxItem fistItem = null;
+            ComboBoxItem firstItem = null;
                 foreach (ComboBoxItem item in comboBox.Items)
                 {
                     if (first)
                     {
-                        fistItem = item;
+                        firstItem = item;
                         first = false;
                     }
                     if (item.Tag.ToString() == value)
@@ -350,7 +350,7 @@ namespace TDXGui.NavigationPages
                 }
                 if (!found)
                 {
-                    comboBox.SelectedItem = fistItem;
+                    comboBox.SelectedItem = firstItem;
                 }
 
         }
@@ -489,7 +489,7 @@ namespace TDXGui.NavigationPages
                         if (acb.Text.Length > 0)
                         {
 
-                            lang += acb.Text.ToString();
+                            lang += acb.Text;
                             // Every language ends with a comma, so "deu" and "eng" give
                             // "deu,eng,".
                             lang += ",";

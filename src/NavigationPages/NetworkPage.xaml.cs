@@ -134,14 +134,14 @@ namespace TDXGui.NavigationPages
                 DVBC_DefaultOrigID = networkSettings.DvbC_DefaultOrigID;
                 // The device reports the manual flag as a lowercase string. Anything other than
                 // "true" counts as automatic.
-                DVBC_Manual_ONID.IsChecked = networkSettings.DvbC_ManualOrigID == "true" ? true : false;
+                DVBC_Manual_ONID.IsChecked = networkSettings.DvbC_ManualOrigID == "true";
 
                 DVBT_NetworkID.Text = networkSettings.DvbT_ID;
                 DVBT_NetworkName.Text = networkSettings.DvbT_Name;
                 DVBT_OrigNetworkID.Text = networkSettings.DvbT_OrigID;
                 DVBT_RegionalOrigID = networkSettings.DvbT_RegionalOrigID;
   
-                DVBT_Manual_ONID.IsChecked = networkSettings.DvbT_ManualOrigID == "true" ? true : false;
+                DVBT_Manual_ONID.IsChecked = networkSettings.DvbT_ManualOrigID == "true";
 
                 if (networkSettings.UseNordigNITForDVBC)
                 {
@@ -164,32 +164,32 @@ namespace TDXGui.NavigationPages
                 myIPUsageList = networkSettings.IpPairs;
                 ReservedIpRangeStart = networkSettings.ReservedIpRangeStart;
 
-                List<NetworkSettings.OutputPairs> Listcomb = new List<NetworkSettings.OutputPairs>();
-                List<NetworkSettings.OutputPairs> Listbord = new List<NetworkSettings.OutputPairs>();
+                List<NetworkSettings.OutputPairs> qamOutputs = new List<NetworkSettings.OutputPairs>();
+                List<NetworkSettings.OutputPairs> cofdmOutputs = new List<NetworkSettings.OutputPairs>();
 
                 // The same "No barker" entry heads both lists, so index 0 always means no barker.
                 // The selection-changed handlers rely on this when they reset to index 0.
-                NetworkSettings.OutputPairs utforpair = new NetworkSettings.OutputPairs();
-                utforpair.Text = "No barker";
-                utforpair.Tag = "0.0.0";
-                Listbord.Add(utforpair);
-                Listcomb.Add(utforpair);
+                NetworkSettings.OutputPairs noBarker = new NetworkSettings.OutputPairs();
+                noBarker.Text = "No barker";
+                noBarker.Tag = "0.0.0";
+                cofdmOutputs.Add(noBarker);
+                qamOutputs.Add(noBarker);
 
                 foreach (NetworkSettings.OutputPairs value in networkSettings.DVBOutputs)
                 {
                     // Outputs of any type other than COFDM or QAM appear in neither barker list.
                     if(value.Type == "COFDM")
                     {
-                        Listbord.Add(value);
+                        cofdmOutputs.Add(value);
                     } 
                     else if (value.Type == "QAM")
                     {
-                        Listcomb.Add(value);
+                        qamOutputs.Add(value);
                     }              
                 }
 
-                DVBCBarkerChannelComboBox.ItemsSource = Listcomb;
-                DVBTBarkerChannelComboBox.ItemsSource = Listbord;
+                DVBCBarkerChannelComboBox.ItemsSource = qamOutputs;
+                DVBTBarkerChannelComboBox.ItemsSource = cofdmOutputs;
                 // select badder/combtiner channel
 
                 DVBCBarkerChannelComboBox.SelectedItem = DVBCBarkerChannelComboBox.Items[0];
@@ -353,15 +353,15 @@ namespace TDXGui.NavigationPages
             #region LCN stuff
             if (response.CMD == Commands.LoadLCNNumberingList)
             {
-                StringReader stringReader3 = new StringReader(response.Result);
-                XmlSerializer serializer3 = new XmlSerializer(typeof(LCNServiceList));
-                LCNServiceList ls = (LCNServiceList)serializer3.Deserialize(stringReader3);
-                ls.InitList();
+                StringReader stringReader = new StringReader(response.Result);
+                XmlSerializer serializer = new XmlSerializer(typeof(LCNServiceList));
+                LCNServiceList lcnServiceList = (LCNServiceList)serializer.Deserialize(stringReader);
+                lcnServiceList.InitList();
 
 
                 // The device sends "True" as a string. Any other value, including "true", leaves
                 // HD LCN turned off.
-                HDLCN_enable.IsChecked = ls.EnableHDLcn == "True"? true : false;
+                HDLCN_enable.IsChecked = lcnServiceList.EnableHDLcn == "True";
 
                 if (HDLCN_enable.IsChecked == true)
                 {
@@ -379,7 +379,7 @@ namespace TDXGui.NavigationPages
 
                 // The grid lists services in ascending LCN order. The same sequence is sent back
                 // when the network settings save is confirmed.
-                LCNServiceDatagrid.ItemsSource = ls.LCNServices.OrderBy(lcnService => lcnService.LcnINT);
+                LCNServiceDatagrid.ItemsSource = lcnServiceList.LCNServices.OrderBy(lcnService => lcnService.LcnINT);
             }
             #endregion
 

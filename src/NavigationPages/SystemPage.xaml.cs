@@ -33,7 +33,6 @@ namespace TDXGui.NavigationPages
     /// </summary>
     public SystemPage()
     {
-      _triaxresources = new PrineriaResources();
       InitializeComponent();
       if (App.Current.Resources["Variant"].ToString() == "TDH")
       {
@@ -141,63 +140,63 @@ namespace TDXGui.NavigationPages
           speclistLoaded = true;
           if (speclist.Notifications != null && speclist.Notifications.Length > 0)
           {
-            // Notifications are a comma list such as "1,1,4,x": that counts arr[1]=2, arr[4]=1 and
-            // arr[0]=1 (unknown). Empty entries, as from "1,,2", are skipped, and index 5 to 9 are
-            // never used.
+            // Notifications are a comma list such as "1,1,4,x": that counts noteCounts[1]=2,
+            // noteCounts[4]=1 and noteCounts[0]=1 (unknown). Empty entries, as from "1,,2", are
+            // skipped, and index 5 to 9 are never used.
             string[] notes = speclist.Notifications.Split(',');
-            int[] arr = new int[10];
+            int[] noteCounts = new int[10];
             foreach (string note in notes)
             {
               if (note == "1")
               {
-                arr[1]++;
+                noteCounts[1]++;
               }
               else if (note == "2")
               {
-                arr[2]++;
+                noteCounts[2]++;
               }
               else if (note == "3")
               {
-                arr[3]++;
+                noteCounts[3]++;
               }
               else if (note == "4")
               {
-                arr[4]++;
+                noteCounts[4]++;
               }
               else if (note.Length > 0)
               {
-                arr[0]++;
+                noteCounts[0]++;
               }
             }
             // Each category raises at most one box, with its count passed as the format argument,
             // so repeated codes do not stack dialogs.
-            if (arr[0] > 0)
+            if (noteCounts[0] > 0)
             {
-              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Unknown_Notification"), arr[0]),
+              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Unknown_Notification"), noteCounts[0]),
                 MessageBoxButtons.Ok, MessageBoxIcon.Warning);
               msgbox.Show();
             }
-            if (arr[1] > 0)
+            if (noteCounts[1] > 0)
             {
-              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Main_SD_Formatted"), arr[1]),
+              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Main_SD_Formatted"), noteCounts[1]),
                 MessageBoxButtons.Activate, MessageBoxIcon.Warning, _triaxresources.Get("SystemPage_Format_instructions"));
               msgbox.Show();
             }
-            if (arr[2] > 0)
+            if (noteCounts[2] > 0)
             {
-              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Sub1_SD_Formatted"), arr[2]),
+              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Sub1_SD_Formatted"), noteCounts[2]),
                 MessageBoxButtons.Activate, MessageBoxIcon.Warning, _triaxresources.Get("SystemPage_Format_instructions"));
               msgbox.Show();
             }
-            if (arr[3] > 0)
+            if (noteCounts[3] > 0)
             {
-              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Sub2_SD_Formatted"), arr[3]),
+              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Sub2_SD_Formatted"), noteCounts[3]),
                 MessageBoxButtons.Activate, MessageBoxIcon.Warning, _triaxresources.Get("SystemPage_Format_instructions"));
               msgbox.Show();
             }
-            if (arr[4] > 0)
+            if (noteCounts[4] > 0)
             {
-              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Flash_Full"), arr[4]),
+              msgbox = new PrineriaMessageBox(_triaxresources.Get("Notification_Header"), String.Format(_triaxresources.Get("SystemPage_Flash_Full"), noteCounts[4]),
                 MessageBoxButtons.Ok, MessageBoxIcon.Warning);
               msgbox.Show();
             }
@@ -380,7 +379,6 @@ namespace TDXGui.NavigationPages
 
     private void NewButton_Click(object sender, RoutedEventArgs e)
     {
-      XMLSpec spec = (XMLSpec)SystemHistoryDataGrid.SelectedItem;
       TDXRequest request = new TDXRequest();
       request.CMD = Commands.NewXMLSpec;
       App.Current.CurrentSocket.SendRequest(request);
