@@ -13,9 +13,9 @@ namespace TDXGui.Administrator
     /// </summary>
     public class AdministratorSettingData : INotifyPropertyChanged
     {
-        private string oldpw;
-        private string pw1;
-        private string pw2;
+        private string _oldPassword;
+        private string _newPassword;
+        private string _confirmPassword;
         private string _languageIndex;
         private string _countryIndex;
         private string _serial;
@@ -84,7 +84,7 @@ namespace TDXGui.Administrator
             {
                 _languageIndex = value;
                 IsLanguageChanged = true;
-                this.NotifyPropetyChanged("LanguageIndex");
+                this.NotifyPropertyChanged("LanguageIndex");
             }
         }
 
@@ -304,13 +304,13 @@ namespace TDXGui.Administrator
         {
             get
             {
-                return oldpw;
+                return _oldPassword;
             }
 
             set
             {
-                oldpw = value;
-                this.NotifyPropetyChanged("OldPassword");
+                _oldPassword = value;
+                this.NotifyPropertyChanged("OldPassword");
             }
         }
 
@@ -318,13 +318,13 @@ namespace TDXGui.Administrator
         {
             get
             {
-                return pw1;
+                return _newPassword;
             }
 
             set
             {
-                pw1 = value;
-                this.NotifyPropetyChanged("NewPassword");
+                _newPassword = value;
+                this.NotifyPropertyChanged("NewPassword");
           
             }
         }
@@ -333,7 +333,7 @@ namespace TDXGui.Administrator
         {
             get
             {
-                return pw2;
+                return _confirmPassword;
             }
 
             set
@@ -356,8 +356,8 @@ namespace TDXGui.Administrator
                 // Set only after both entries match, and it stays set even if NewPassword is
                 // edited later, so callers should compare the two again before applying a change.
                 IsPasswordChanged = true;
-                pw2 = value;
-                this.NotifyPropetyChanged("ConfirmPassword");
+                _confirmPassword = value;
+                this.NotifyPropertyChanged("ConfirmPassword");
           
             }
         }
@@ -396,7 +396,7 @@ namespace TDXGui.Administrator
         /// Copies nothing before the null check, so this is meant to be called from the UI thread
         /// only.
         /// </summary>
-        private void NotifyPropetyChanged(string propertyName)
+        private void NotifyPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {

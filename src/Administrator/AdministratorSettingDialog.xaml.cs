@@ -81,9 +81,9 @@ namespace TDXGui.Administrator
             // The GUI version is taken from the second part of the assembly full name,
             // "Version=x.y.z.w", after the '='.
             System.Reflection.Assembly current = System.Reflection.Assembly.GetExecutingAssembly();
-            String[] tdxguiversion = current.FullName.Split(',');
-            String[] tmp = tdxguiversion[1].Split('=');
-            _administratorSettingData.TDXGUIVersion = tmp[1];
+            String[] assemblyNameParts = current.FullName.Split(',');
+            String[] versionParts = assemblyNameParts[1].Split('=');
+            _administratorSettingData.TDXGUIVersion = versionParts[1];
 
             _oldlanguageindex = _administratorSettingData.LanguageIndex = ((App)Application.Current).GetUILanguage();
             SetToFailsafeCheckBox.Visibility = System.Windows.Visibility.Collapsed;
@@ -219,10 +219,10 @@ namespace TDXGui.Administrator
             {
                 StringReader reader = new StringReader(response.Result);
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(FrontendsList));
-                FrontendsList l = (FrontendsList)xmlSerializer.Deserialize(reader);
+                FrontendsList frontendsList = (FrontendsList)xmlSerializer.Deserialize(reader);
 
                 _administratorSettingData.FrontEndsOnMainUnit = new ObservableCollection<FrontEndSlot>();
-                foreach (FrontEndSlot feslot in l.Slots)
+                foreach (FrontEndSlot feslot in frontendsList.Slots)
                 {
                     // Only slots on unit "1" with installed hardware are offered. "none" is
                     // matched case-insensitively.
@@ -586,7 +586,7 @@ namespace TDXGui.Administrator
                 ((App)App.Current).SetUILanguage(_administratorSettingData.LanguageIndex);
                 // Each parameter pairs a value with an IsNew flag. Unchanged settings are sent
                 // with an empty value and "false".
-                request.Params.Add(new Param() { Identify = "Language", Value = _administratorSettingData.LanguageIndex.ToString(), Identify1 = "IsNew", Value1 = "true" });
+                request.Params.Add(new Param() { Identify = "Language", Value = _administratorSettingData.LanguageIndex, Identify1 = "IsNew", Value1 = "true" });
             }
             else
             {
@@ -595,7 +595,7 @@ namespace TDXGui.Administrator
 
             if (_administratorSettingData.IsCountryChanged)
             {
-                request.Params.Add(new Param() { Identify = "Country", Value = _administratorSettingData.CountryIndex.ToString(), Identify1 = "IsNew", Value1 = "true" });
+                request.Params.Add(new Param() { Identify = "Country", Value = _administratorSettingData.CountryIndex, Identify1 = "IsNew", Value1 = "true" });
             }
             else
             {
@@ -742,8 +742,8 @@ namespace TDXGui.Administrator
         private void FrontendComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // When the selection is cleared, the first frontend is selected instead.
-            if ((FrontEndSlot)FrontendComboBox.SelectedItem == null)
-                FrontendComboBox.SelectedItem = (FrontEndSlot)FrontendComboBox.Items[0];
+            if (FrontendComboBox.SelectedItem == null)
+                FrontendComboBox.SelectedItem = FrontendComboBox.Items[0];
 
             if (_administratorSettingData.FrontendSlot != ((FrontEndSlot)FrontendComboBox.SelectedItem).Slot)
             {
@@ -824,11 +824,11 @@ namespace TDXGui.Administrator
             try
             {
                 IPAddress ipAddress1 = IPAddress.Parse(ip1);
-                IPAddress subnet1 = IPAddress.Parse(netmask);
+                IPAddress subnet = IPAddress.Parse(netmask);
                 IPAddress ipAddress2 = IPAddress.Parse(ip2);
 
                 byte[] ipAdd1 = ipAddress1.GetAddressBytes();
-                byte[] sub = subnet1.GetAddressBytes();
+                byte[] sub = subnet.GetAddressBytes();
                 byte[] ipAdd2 = ipAddress2.GetAddressBytes();
 
                 // Each octet of both addresses is masked with the netmask and compared, which
@@ -865,15 +865,15 @@ namespace TDXGui.Administrator
             {
                 long first = 0;
                 long last = 0;
-                UInt32[] residual = {0,0,0,0};
+                UInt32[] octets = {0,0,0,0};
                 String[] strSplitArr = ReservedSubnetStartTextBox.Text.Split('.');
                 if (strSplitArr.Count() == 4)
                 {
                     for (int i = 0; i < 4; i++)
                     {
-                        residual[i] = UInt32.Parse(strSplitArr[i]);
+                        octets[i] = UInt32.Parse(strSplitArr[i]);
                     }
-                    first = residual[3] + (residual[2] << 8) + (residual[1] << 16) + (residual[0] << 24);
+                    first = octets[3] + (octets[2] << 8) + (octets[1] << 16) + (octets[0] << 24);
                     last = first + 511;
 
                     Byte one = (Byte)(last >> 24);
@@ -881,7 +881,7 @@ namespace TDXGui.Administrator
                     Byte three = (Byte)(last >> 8);
                     Byte four = (Byte)(last);
                     endIp = one + "." + two + "." + three + "." + four;
-                    if (residual[0] >= 224 && one <= 239) //224.0.0.0-239.255.255.255 (reserved network)
+                    if (octets[0] >= 224 && one <= 239) //224.0.0.0-239.255.255.255 (reserved network)
                     {
                         isOk = true;
                     }
@@ -889,21 +889,21 @@ namespace TDXGui.Administrator
                     // Any IP pair already in use inside the block raises a warning. Only the first
                     // such pair is reported, and the warning does not stop the block from being
                     // accepted.
-                    foreach (IpSourcePair isp in _administratorSettingData.UsedIpPairs)
+                    foreach (IpSourcePair ipPair in _administratorSettingData.UsedIpPairs)
                     {
                         long ipVal = 0;
-                        string[] strSplitArr2 = isp.IP.Split('.');
+                        string[] usedIPParts = ipPair.IP.Split('.');
                         // Entries that do not split into four parts are skipped rather than
                         // compared.
-                        if (strSplitArr2.Count() == 4)
+                        if (usedIPParts.Count() == 4)
                         {
                             for (int i = 0; i < 4; i++)
                             {
-                                ipVal += UInt32.Parse(strSplitArr2[i]) << ((3 - i) * 8);
+                                ipVal += UInt32.Parse(usedIPParts[i]) << ((3 - i) * 8);
                             }
                             if (ipVal >= first && ipVal <= last)
                             {
-                                string msgText = isp.Source + " uses IP address in reserved range (" + isp.IP + ")";
+                                string msgText = ipPair.Source + " uses IP address in reserved range (" + ipPair.IP + ")";
                                 MessageBoxControl.PrineriaMessageBox msgBox = new MessageBoxControl.PrineriaMessageBox(_triaxresources.Get("AdministratorSettingDialog_WarnReservedIPUsed"), msgText, MessageBoxButtons.Ok, MessageBoxIcon.Error);
                                 msgBox.Show();
                                 break;
@@ -942,10 +942,10 @@ namespace TDXGui.Administrator
         {
             // A copy is passed so edits in the link window do not touch LoadedIPSettings unless OK
             // returns different settings.
-            IPAddressSettings ip = new IPAddressSettings(LoadedIPSettings);
-            LinkIPSettingsWindow lipsw = new LinkIPSettingsWindow(ip, IPAdressTextbox.Text, SubnetTextbox.Text);
-            lipsw.OnOkButtonClicked += new OnOkButtonClick(LinkIPSettingsWindow_OnOkButtonClicked);
-            lipsw.Show();
+            IPAddressSettings ipSettings = new IPAddressSettings(LoadedIPSettings);
+            LinkIPSettingsWindow linkIPSettingsWindow = new LinkIPSettingsWindow(ipSettings, IPAdressTextbox.Text, SubnetTextbox.Text);
+            linkIPSettingsWindow.OnOkButtonClicked += new OnOkButtonClick(LinkIPSettingsWindow_OnOkButtonClicked);
+            linkIPSettingsWindow.Show();
         }
 
         private void LinkIPSettingsWindow_OnOkButtonClicked(object sender, IPSettingsEventArgs e)

@@ -68,12 +68,12 @@ namespace TDXGui.Administrator
 
         FileStream fileStream;
         private long filesize;
-        private long bytesendt;
+        private long bytesSent;
         /// <summary>
         /// Upper bound per stream write; the last chunk is shorter, e.g. a 150000-byte file goes as
         /// 65536, 65536 and 18928.
         /// </summary>
-        private static long CHUNK_SIZE = (65536); // 64 kb
+        private static long CHUNK_SIZE = 65536; // 64 kb
         private BusyIndicatorData _busyIndicatorData;
 
         private void UploadFirmware(FileInfo fileInfo)
@@ -92,7 +92,7 @@ namespace TDXGui.Administrator
             (App.Current as App).CurrentSocket.OnResponseRecieve += OnResponseRecieve;
 
             // Reset per upload; chunk sizing and progress both depend on it starting at zero.
-            bytesendt = 0;
+            bytesSent = 0;
 
 
             _busyIndicatorData = new BusyIndicatorData();
@@ -162,10 +162,10 @@ namespace TDXGui.Administrator
                 }
                 
                 var text = _triaxresources.Get("DeletedDialog_Text");
-                var errorMessageBox = response.Error.Code == ErrorCode.None
+                var resultMessageBox = response.Error.Code == ErrorCode.None
                     ? new PrineriaMessageBox(_triaxresources.Get("DeletedDialog_Title"),text, MessageBoxButtons.OK, MessageBoxIcon.Information)
                     : new PrineriaMessageBox(_triaxresources.Get("ChangeFirmwareDialog_ErrorMessageBox"), response.Error.ErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                errorMessageBox.Show();
+                resultMessageBox.Show();
 
                 (App.Current as App).CurrentSocket.OnResponseRecieve += OnResponseRecieve;
                 var request = new TDXRequest();
@@ -182,8 +182,8 @@ namespace TDXGui.Administrator
                 // binding source for the grid.
                 var stringReader = new System.IO.StringReader(response.Result);
                 var serializer = new XmlSerializer(typeof(FirmwareList));
-                var upload = (FirmwareList)serializer.Deserialize(stringReader);
-                this.DataContext = upload.Firmwares;
+                var firmwareList = (FirmwareList)serializer.Deserialize(stringReader);
+                this.DataContext = firmwareList.Firmwares;
             }
 
             else if (response.CMD == Commands.UploadStart)
@@ -280,7 +280,7 @@ namespace TDXGui.Administrator
 
                 // Takes the smaller of CHUNK_SIZE and the bytes left, so the buffer never goes
                 // past the file end.
-                long size = CHUNK_SIZE > filesize - bytesendt ? filesize - bytesendt : CHUNK_SIZE;
+                long size = CHUNK_SIZE > filesize - bytesSent ? filesize - bytesSent : CHUNK_SIZE;
                 byte[] buffer = new byte[size];
                 var bytesRead = fileStream.Read(buffer, 0, buffer.Length);
 
@@ -288,16 +288,16 @@ namespace TDXGui.Administrator
                 // filesize bytes were sent.
                 if (bytesRead > 0)
                 {
-                    bytesendt += bytesRead;
+                    bytesSent += bytesRead;
 
-                    _busyIndicatorData.ProgressText = _triaxresources.Get("ChangeFirmwareDialog_UploadingFirmware") + " " + (bytesendt / (long)1024).ToString() + " KB/" + (filesize / (long)1024).ToString() + " KB";
+                    _busyIndicatorData.ProgressText = _triaxresources.Get("ChangeFirmwareDialog_UploadingFirmware") + " " + (bytesSent / 1024).ToString() + " KB/" + (filesize / 1024).ToString() + " KB";
                     // Percent from 0 to 100 with integer division; e.g. 65536 of 150000 bytes
                     // gives 43.
-                    _busyIndicatorData.ProgressValue = ((bytesendt * 100) / filesize);
+                    _busyIndicatorData.ProgressValue = ((bytesSent * 100) / filesize);
 
                     (App.Current as App).CurrentSocket.SendStreamData(buffer);
                     //wait for new sendUploadDataRequest
-                    if (bytesendt < filesize)
+                    if (bytesSent < filesize)
                         sendUploadDataRequest();
                     else
                     {
@@ -323,7 +323,7 @@ namespace TDXGui.Administrator
             if (e.AddedItems.Count > 0)
             {
                 // Versions with "Corrupt" in their text can be deleted but not made active.
-                if (((Firmware)e.AddedItems[0]).Version.ToString().Contains("Corrupt"))
+                if (((Firmware)e.AddedItems[0]).Version.Contains("Corrupt"))
                 {
                     SetActiveButton.IsEnabled = false;
                     DeleteButton.IsEnabled = true;
@@ -406,9 +406,9 @@ namespace TDXGui.Administrator
             dbuttonlist.Add(_triaxresources.Get("Neutral_Yes"));
             dbuttonlist.Add(_triaxresources.Get("Neutral_No"));
 
-            var errorMessageBox = new PrineriaMessageBox(_triaxresources.Get("DeleteDialog_Title"), deletetext, MessageBoxButtons.YesNo, dbuttonlist, MessageBoxIcon.Warning);
-            errorMessageBox.OnMessageBoxClosed += new PrineriaMessageBox.MessageBoxClosedDelegate(deletemessagebox_OnMessageBoxClosed);
-            errorMessageBox.Show();
+            var confirmDeleteMsgBox = new PrineriaMessageBox(_triaxresources.Get("DeleteDialog_Title"), deletetext, MessageBoxButtons.YesNo, dbuttonlist, MessageBoxIcon.Warning);
+            confirmDeleteMsgBox.OnMessageBoxClosed += new PrineriaMessageBox.MessageBoxClosedDelegate(deletemessagebox_OnMessageBoxClosed);
+            confirmDeleteMsgBox.Show();
         }
 
         void deletemessagebox_OnMessageBoxClosed(MessageBoxResult result)
@@ -448,7 +448,7 @@ namespace TDXGui.Administrator
                 set
                 {
                     _text=value;
-                    NotifyPropetyChanged("ProgressText");
+                    NotifyPropertyChanged("ProgressText");
                 }
             }
 
@@ -463,13 +463,13 @@ namespace TDXGui.Administrator
                 set
                 {
                     _value = value;
-                    NotifyPropetyChanged("ProgressValue");
+                    NotifyPropertyChanged("ProgressValue");
                 }
             }
 
             public event PropertyChangedEventHandler PropertyChanged;
 
-            private void NotifyPropetyChanged(string propertyName)
+            private void NotifyPropertyChanged(string propertyName)
             {
                 if (PropertyChanged != null)
                 {

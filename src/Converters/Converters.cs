@@ -47,10 +47,10 @@ namespace TDXGui.Converters
 	{
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			CollectionViewGroup cv = (CollectionViewGroup)value;
+			CollectionViewGroup group = (CollectionViewGroup)value;
 			// One is taken off the group's item count, so a group of 5 shows "(4 Items)" and an
 			// empty group shows "(-1 Items)".
-			int count = cv.ItemCount - 1;
+			int count = group.ItemCount - 1;
 			return "(" + count.ToString() +  " Items)";
 		}
 

@@ -55,7 +55,7 @@ namespace TDXGui.DataModel
         [XmlAttribute]
         public UInt32 Sid { get { return _sid; } set { _sid = value; } }
         [XmlAttribute]
-        public bool Selected { get { return _selected; } set { _selected = value; if (_errorHandling && !_selected) UseErrorHandling = false;  NotifyPropetyChanged("Selected"); } }
+        public bool Selected { get { return _selected; } set { _selected = value; if (_errorHandling && !_selected) UseErrorHandling = false;  NotifyPropertyChanged("Selected"); } }
         [XmlAttribute]
         public bool Descrambling;
         [XmlIgnore]
@@ -84,7 +84,7 @@ namespace TDXGui.DataModel
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
-        internal void NotifyPropetyChanged(string propertyName)
+        internal void NotifyPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
@@ -123,7 +123,7 @@ namespace TDXGui.DataModel
                 if (_errorHandling && !_selected) 
                     this.Selected = true; 
             
-                NotifyPropetyChanged("UseErrorHandling"); 
+                NotifyPropertyChanged("UseErrorHandling"); 
             } 
         }
     }
