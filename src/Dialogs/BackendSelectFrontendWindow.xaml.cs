@@ -65,13 +65,13 @@ namespace TDXGui.Dialogs
 				// included.
 				if (e.RemovedItems.Count > 0)
 				{
-					var f = e.RemovedItems[0] as FrontEndSlot;
-					f.isSelected = false;
+					var removedSlot = e.RemovedItems[0] as FrontEndSlot;
+					removedSlot.isSelected = false;
 				}
 				if (e.AddedItems.Count > 0)
 				{
-					var f1 = e.AddedItems[0] as FrontEndSlot;
-					f1.isSelected = true;
+					var addedSlot = e.AddedItems[0] as FrontEndSlot;
+					addedSlot.isSelected = true;
 				}
 			}
 		}

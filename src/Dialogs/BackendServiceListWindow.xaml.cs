@@ -290,22 +290,16 @@ namespace TDXGui.Dialogs
 
 		private void ServiceDatagrid_LoadingRow(object sender, DataGridRowEventArgs e)
 		{
-			var row = e.Row;
-
-			var chkbox = (CheckBox)ServiceDatagrid.Columns[5].GetCellContent(row);
-
 			// On IP outputs the output SID box is read-only.
 			if ((Application.Current as App).CurrentOutputType == "IP")
 			{
-				var bt = ServiceDatagrid.Columns[6].GetCellContent(e.Row) as TextBox;
-				bt.IsEnabled = false;
+				var outputSidBox = ServiceDatagrid.Columns[6].GetCellContent(e.Row) as TextBox;
+				outputSidBox.IsEnabled = false;
 			}
 		}
 
 		private void ServiceDatagrid_UnloadingRow(object sender, DataGridRowEventArgs e)
 		{
-			var row = e.Row;
-			var chkbox = (CheckBox)ServiceDatagrid.Columns[5].GetCellContent(row);
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace TDXGui.Dialogs
 			service.Selected = true;
 
 			// init states
-			DescrNonAudioCheckbox.IsChecked = (service.NonAVDesc == "true" ? true : false);
+			DescrNonAudioCheckbox.IsChecked = service.NonAVDesc == "true";
 
 			// CamAudioLang is "ALLAUDIO", "NONE", or a comma-separated list of language codes.
 			if (service.CamAudioLang == "ALLAUDIO")
@@ -68,34 +68,34 @@ namespace TDXGui.Dialogs
 				char [] chars = {','};
 				string [] languages = service.CamAudioLang.Split(chars);
 
-				foreach(string i in languages)
+				foreach(string language in languages)
 				{	
 					// Empty entries from leading, trailing or doubled commas are skipped.
-					if (i.Length > 0)
+					if (language.Length > 0)
 					{
-						AutoCompleteBox x = new AutoCompleteBox();
-						x.ItemsSource = choices;
-						x.Width = 200;
-						x.Height = 25;
-						x.MinimumPopulateDelay = 100;
-						x.MinimumPrefixLength = 0;
-						x.Style = Application.Current.Resources["EditableComboStyle"] as Style;
-						x.Text = i;
-						LanguageList.Items.Add(x);
+						AutoCompleteBox languageBox = new AutoCompleteBox();
+						languageBox.ItemsSource = choices;
+						languageBox.Width = 200;
+						languageBox.Height = 25;
+						languageBox.MinimumPopulateDelay = 100;
+						languageBox.MinimumPrefixLength = 0;
+						languageBox.Style = Application.Current.Resources["EditableComboStyle"] as Style;
+						languageBox.Text = language;
+						LanguageList.Items.Add(languageBox);
 					}
 				}
 			}
 
 			// add empty one
-			AutoCompleteBox y = new AutoCompleteBox();
-			y.ItemsSource = choices;
-			y.Width = 200;
-			y.Height = 25;
-			y.MinimumPopulateDelay = 100;
-			y.MinimumPrefixLength = 0;
-			y.Style = Application.Current.Resources["EditableComboStyle"] as Style;
-			y.Text = "";
-			LanguageList.Items.Add(y);
+			AutoCompleteBox emptyBox = new AutoCompleteBox();
+			emptyBox.ItemsSource = choices;
+			emptyBox.Width = 200;
+			emptyBox.Height = 25;
+			emptyBox.MinimumPopulateDelay = 100;
+			emptyBox.MinimumPrefixLength = 0;
+			emptyBox.Style = Application.Current.Resources["EditableComboStyle"] as Style;
+			emptyBox.Text = "";
+			LanguageList.Items.Add(emptyBox);
 		}
 
 		private void OKButton_Click(object sender, RoutedEventArgs e)
@@ -158,8 +158,8 @@ namespace TDXGui.Dialogs
 
 		private void LanguageList_LostFocus(object sender, RoutedEventArgs e)
 		{
-			var comboBox = (ListBox)sender;
-			AutoCompleteBox lastBox = comboBox.Items.Last() as AutoCompleteBox;
+			var listBox = (ListBox)sender;
+			AutoCompleteBox lastBox = listBox.Items.Last() as AutoCompleteBox;
 
 
 
@@ -167,15 +167,15 @@ namespace TDXGui.Dialogs
 			// stays at the end.
 			if (lastBox.Text.Length > 0)
 			{
-				AutoCompleteBox x = new AutoCompleteBox();
-				x.ItemsSource = choices;
-				x.Width = 200;
-				x.Height = 25;
-				x.MinimumPopulateDelay = 100;
-				x.MinimumPrefixLength = 0;
-				x.Style = Application.Current.Resources["EditableComboStyle"] as Style;
-				x.Text = "";
-				LanguageList.Items.Add(x);
+				AutoCompleteBox emptyBox = new AutoCompleteBox();
+				emptyBox.ItemsSource = choices;
+				emptyBox.Width = 200;
+				emptyBox.Height = 25;
+				emptyBox.MinimumPopulateDelay = 100;
+				emptyBox.MinimumPrefixLength = 0;
+				emptyBox.Style = Application.Current.Resources["EditableComboStyle"] as Style;
+				emptyBox.Text = "";
+				LanguageList.Items.Add(emptyBox);
 			}
 		}
 	}

@@ -72,12 +72,12 @@ namespace TDXGui.Dialogs
 
             OrigIPSettings = ips;
             
-            ToolTipService.SetToolTip(MainLink1IPTextBox, String.Format("Default: " + DefaultSettings.MainLink1IP));
-            ToolTipService.SetToolTip(MainLink2IPTextBox, String.Format("Default: " + DefaultSettings.MainLink2IP));
-            ToolTipService.SetToolTip(Sub1Link1IPTextBox, String.Format("Default: " + DefaultSettings.Sub1Link1IP));
-            ToolTipService.SetToolTip(Sub1Link2IPTextBox, String.Format("Default: " + DefaultSettings.Sub1Link2IP));
-            ToolTipService.SetToolTip(Sub2Link1IPTextBox, String.Format("Default: " + DefaultSettings.Sub2Link1IP));
-            ToolTipService.SetToolTip(Sub2Link2IPTextBox, String.Format("Default: " + DefaultSettings.Sub2Link2IP));
+            ToolTipService.SetToolTip(MainLink1IPTextBox, "Default: " + DefaultSettings.MainLink1IP);
+            ToolTipService.SetToolTip(MainLink2IPTextBox, "Default: " + DefaultSettings.MainLink2IP);
+            ToolTipService.SetToolTip(Sub1Link1IPTextBox, "Default: " + DefaultSettings.Sub1Link1IP);
+            ToolTipService.SetToolTip(Sub1Link2IPTextBox, "Default: " + DefaultSettings.Sub1Link2IP);
+            ToolTipService.SetToolTip(Sub2Link1IPTextBox, "Default: " + DefaultSettings.Sub2Link1IP);
+            ToolTipService.SetToolTip(Sub2Link2IPTextBox, "Default: " + DefaultSettings.Sub2Link2IP);
 
             // Checking a radio button raises its Checked handler, which sets the data context and
             // the enabled state of the fields. The assignment that follows sets the data context
@@ -139,13 +139,13 @@ namespace TDXGui.Dialogs
         {
             bool found = false;
             bool firstIteration = true;
-            ComboBoxItem cmbbxItemGateway = null;
+            ComboBoxItem firstItem = null;
 
             foreach (ComboBoxItem cmbbxItem in comboBox.Items)
             {
                 if (firstIteration)
                 {
-                    cmbbxItemGateway = cmbbxItem;
+                    firstItem = cmbbxItem;
                     firstIteration = false;
                 }
 
@@ -159,7 +159,7 @@ namespace TDXGui.Dialogs
 
             if (!found)
             {
-                comboBox.SelectedItem = cmbbxItemGateway;
+                comboBox.SelectedItem = firstItem;
             }
 
         }

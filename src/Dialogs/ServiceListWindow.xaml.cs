@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Text;
-using System.Collections;
 using System.Reflection;
 using System.Linq;
 using TDXGui.DataModel;
@@ -119,7 +118,7 @@ namespace TDXGui.Dialogs
                 TDXRequest req = new TDXRequest();
                 req.CMD = Commands.SaveHiddenColumns;
                 req.Params.Add(new Param() { Identify = "HiddenColumns", Value = getActualHiddenColumnString() });
-                ((App)(Application.Current)).CurrentSocket.SendRequest(req);
+                ((App)Application.Current).CurrentSocket.SendRequest(req);
             }
 
             this.DialogResult = true;
@@ -244,7 +243,7 @@ namespace TDXGui.Dialogs
 
             // Rows come from ItemsSource, the PagedCollectionView, so the export holds only the
             // rows that pass the current search filter.
-            foreach (object item in (IEnumerable)grid.ItemsSource)
+            foreach (object item in grid.ItemsSource)
             {
                 
                 List<string> lineData = new List<string>();
@@ -325,8 +324,8 @@ namespace TDXGui.Dialogs
        private void Source_TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
 
-            TextBlock TextBlock_Clicked = sender as TextBlock;
-            Service service = TextBlock_Clicked.Tag as Service;
+            TextBlock clickedTextBlock = sender as TextBlock;
+            Service service = clickedTextBlock.Tag as Service;
              
             string source = service.Source;
             string strInput = service.Input;
@@ -344,7 +343,7 @@ namespace TDXGui.Dialogs
                 thiscam.Unit = (strSourceUnit == "Main") ? "1" : (strSourceUnit == "Unit1") ? "2" : "3";
                 thiscam.Slot = source.Split(' ')[2];
 
-                ((App)(App.Current)).CurrentCAModule = thiscam;
+                ((App)App.Current).CurrentCAModule = thiscam;
                 navigateTo = "CAM";
             }
             else if (source.Split(' ')[1] == "link")
@@ -366,14 +365,14 @@ namespace TDXGui.Dialogs
                 frontend.Slot = source.Split('-')[1];
                 frontend.HWInstall = inputStr;
 
-                ((App)(App.Current)).CurrentFrontEndSlot = frontend;
+                ((App)App.Current).CurrentFrontEndSlot = frontend;
                 navigateTo = "Frontend";
             }
 
             this.Close();
         }
 
-        private void Resolve_Outout(string hwinstall, string destStr)
+        private void Resolve_Output(string hwinstall, string destStr)
         {
             // An empty destination means the service has no such output, so the dialog stays open
             // and navigateTo is left unchanged.
@@ -391,41 +390,41 @@ namespace TDXGui.Dialogs
             backend.Slot = destStr.Split(' ')[2].Split('-')[0];
             backend.Output = destStr.Split(' ')[2].Split('-')[1];
 
-            ((App)(App.Current)).CurrentBackEndSlot = backend;
-            ((App)(App.Current)).CurrentOutputType = "BE";
+            ((App)App.Current).CurrentBackEndSlot = backend;
+            ((App)App.Current).CurrentOutputType = "BE";
             navigateTo = "Backend";
             this.Close();
         }
         private void Pal_Out_TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TextBlock TextBlock_Clicked = sender as TextBlock;
-            Service service = (TextBlock_Clicked.Tag as Service);
-            Resolve_Outout("PAL",service.DstPal);
+            TextBlock clickedTextBlock = sender as TextBlock;
+            Service service = (clickedTextBlock.Tag as Service);
+            Resolve_Output("PAL",service.DstPal);
             
         }
 
 
         private void Qam_Out_TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TextBlock TextBlock_Clicked = sender as TextBlock;
-            Service service = (TextBlock_Clicked.Tag as Service);
-            Resolve_Outout("QAM", service.DstQam);
+            TextBlock clickedTextBlock = sender as TextBlock;
+            Service service = (clickedTextBlock.Tag as Service);
+            Resolve_Output("QAM", service.DstQam);
             
         }
         private void Cofdm_Out_TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TextBlock TextBlock_Clicked = sender as TextBlock;
-            Service service = (TextBlock_Clicked.Tag as Service);
-            Resolve_Outout("COFDM", service.DstCofdm);
+            TextBlock clickedTextBlock = sender as TextBlock;
+            Service service = (clickedTextBlock.Tag as Service);
+            Resolve_Output("COFDM", service.DstCofdm);
             
         }
 
         private void Cam_TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TextBlock TextBlock_Clicked = sender as TextBlock;
-            Service service = (TextBlock_Clicked.Tag as Service);
+            TextBlock clickedTextBlock = sender as TextBlock;
+            Service service = (clickedTextBlock.Tag as Service);
             string camStr = service.Cam;
-            // As in Resolve_Outout, a service with no CAM keeps the dialog open.
+            // As in Resolve_Output, a service with no CAM keeps the dialog open.
             if (camStr.Length == 0)
             {
                 return;
@@ -435,7 +434,7 @@ namespace TDXGui.Dialogs
             CAModule thiscam = new CAModule();
             thiscam.Unit = (strSourceUnit == "Main") ? "1" : (strSourceUnit == "Unit1") ? "2" : "3";
             thiscam.Slot = camStr.Split(' ')[2];
-            ((App) (App.Current)).CurrentCAModule = thiscam;
+            ((App)App.Current).CurrentCAModule = thiscam;
             navigateTo = "CAM";
             this.Close();
             
@@ -458,25 +457,24 @@ namespace TDXGui.Dialogs
 
         private bool FilterData(object obj)
         {
-            var parameter = obj as Service;
-            string str = searchString;
-            if (parameter != null)
+            var service = obj as Service;
+            if (service != null)
             {
                 // Matching is a case-insensitive substring test against every text field, with
                 // search text already lowercased. Every field must be non-null, or ToLower throws.
                 return (
-                        parameter.Cam.ToLower().IndexOf(str) >=0 ||
-                        parameter.HdLcn.ToLower().IndexOf(str) >= 0 ||
-                        parameter.Input.ToLower().IndexOf(str) >= 0 ||
-                        parameter.InputSid.ToLower().IndexOf(str) >= 0 ||
-                        parameter.Lcn.ToLower().IndexOf(str) >= 0 ||
-                        parameter.Name.ToLower().IndexOf(str) >= 0 ||
-                        parameter.OutCofdm.ToLower().IndexOf(str) >= 0 ||
-                        parameter.OutIP.ToLower().IndexOf(str) >= 0 ||
-                        parameter.OutPal.ToLower().IndexOf(str) >= 0 ||
-                        parameter.OutQam.ToLower().IndexOf(str) >= 0 ||
-                        parameter.ServiceType.ToLower().IndexOf(str) >= 0 ||
-                        parameter.Sid.ToString().IndexOf(str) >= 0 
+                        service.Cam.ToLower().IndexOf(searchString) >=0 ||
+                        service.HdLcn.ToLower().IndexOf(searchString) >= 0 ||
+                        service.Input.ToLower().IndexOf(searchString) >= 0 ||
+                        service.InputSid.ToLower().IndexOf(searchString) >= 0 ||
+                        service.Lcn.ToLower().IndexOf(searchString) >= 0 ||
+                        service.Name.ToLower().IndexOf(searchString) >= 0 ||
+                        service.OutCofdm.ToLower().IndexOf(searchString) >= 0 ||
+                        service.OutIP.ToLower().IndexOf(searchString) >= 0 ||
+                        service.OutPal.ToLower().IndexOf(searchString) >= 0 ||
+                        service.OutQam.ToLower().IndexOf(searchString) >= 0 ||
+                        service.ServiceType.ToLower().IndexOf(searchString) >= 0 ||
+                        service.Sid.ToString().IndexOf(searchString) >= 0 
                        );
 
             }
@@ -485,11 +483,11 @@ namespace TDXGui.Dialogs
 
         private void IP_Out_TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TextBlock TextBlock_Clicked = sender as TextBlock;
-            Service service = (TextBlock_Clicked.Tag as Service);
+            TextBlock clickedTextBlock = sender as TextBlock;
+            Service service = (clickedTextBlock.Tag as Service);
 
             string destStr = service.DstIP;
-            // As in Resolve_Outout, a service with no IP destination keeps the dialog open.
+            // As in Resolve_Output, a service with no IP destination keeps the dialog open.
             if (destStr.Length == 0)
             {
                 return;
@@ -506,8 +504,8 @@ namespace TDXGui.Dialogs
                 ipOutput.Link = destStr.Split(' ')[2];
                 ipOutput.Ipix = service.IpixOut;
                         
-                ((App)(App.Current)).CurrentIPOutput = ipOutput;
-                ((App)(App.Current)).CurrentOutputType = "IP";
+                ((App)App.Current).CurrentIPOutput = ipOutput;
+                ((App)App.Current).CurrentOutputType = "IP";
                 navigateTo = "IP-Link";
             }
             else
@@ -517,8 +515,8 @@ namespace TDXGui.Dialogs
                 backend.Slot = destStr.Split(' ')[2].Split('-')[0];
                 backend.Output = destStr.Split(' ')[2].Split('-')[1];
 
-                ((App)(App.Current)).CurrentBackEndSlot = backend;
-                ((App)(App.Current)).CurrentOutputType = "BE";
+                ((App)App.Current).CurrentBackEndSlot = backend;
+                ((App)App.Current).CurrentOutputType = "BE";
                 navigateTo = "IP-BE";
             }
             this.Close();

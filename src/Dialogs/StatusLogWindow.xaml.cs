@@ -16,7 +16,7 @@ namespace TDXGui.Dialogs
         public StatusLogWindow(CAModule camodule)
         {
             InitializeComponent();
-            ((App)(App.Current)).CurrentSocket.OnResponseRecieve +=new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
+            ((App)App.Current).CurrentSocket.OnResponseRecieve +=new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
 
             TDXRequest req = new TDXRequest();
             req.CMD = Commands.LoadStatusLog;
@@ -25,33 +25,33 @@ namespace TDXGui.Dialogs
             // both Backend and Cam.
             req.Params.Add(new Param() { Identify = "Backend", Value = camodule.Slot.Split('-').First() });
             req.Params.Add(new Param() { Identify = "Cam", Value = camodule.Slot.Split('-').Last() });
-            ((App)(App.Current)).CurrentSocket.SendRequest(req);
+            ((App)App.Current).CurrentSocket.SendRequest(req);
         }
 
         public StatusLogWindow(FrontEndSlot frontend)
         {
             InitializeComponent();
-            ((App)(App.Current)).CurrentSocket.OnResponseRecieve += new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
+            ((App)App.Current).CurrentSocket.OnResponseRecieve += new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
 
             TDXRequest req = new TDXRequest();
             req.CMD = Commands.LoadStatusLog;
             req.Params.Add(new Param() { Identify = "Unit", Value = frontend.Unit });
             req.Params.Add(new Param() { Identify = "Frontend", Value = frontend.Slot });
-            ((App)(App.Current)).CurrentSocket.SendRequest(req);
+            ((App)App.Current).CurrentSocket.SendRequest(req);
         }
 
 
         public StatusLogWindow(BackEndSlot mux)
         {
             InitializeComponent();
-            ((App)(App.Current)).CurrentSocket.OnResponseRecieve += new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
+            ((App)App.Current).CurrentSocket.OnResponseRecieve += new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
 
             TDXRequest req = new TDXRequest();
             req.CMD = Commands.LoadStatusLog;
             req.Params.Add(new Param() { Identify = "Unit", Value = mux.Unit });
             req.Params.Add(new Param() { Identify = "Backend", Value = mux.Slot });
             req.Params.Add(new Param() { Identify = "Output", Value = mux.Output });
-            ((App)(App.Current)).CurrentSocket.SendRequest(req);
+            ((App)App.Current).CurrentSocket.SendRequest(req);
 
         }
 
@@ -88,7 +88,7 @@ namespace TDXGui.Dialogs
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
-            ((App)(App.Current)).CurrentSocket.OnResponseRecieve -= new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
+            ((App)App.Current).CurrentSocket.OnResponseRecieve -= new TDXSocket.OnResponseRecieveEventHandler(CurrentSocket_OnResponseRecieve);
         }
 
         private void OKButton_Click(object sender, RoutedEventArgs e)

@@ -28,7 +28,6 @@ namespace TDXGui.Dialogs
 
         private void CurrentSocket_OnResponseRecieve(object sender, TDXResponse response)
         {
-            TDXRequest myRequest = new TDXRequest();
             // Any error response is reported, whatever command it belongs to, so errors for other
             // requests on the shared socket also show here.
             if (response.Error.Code != ErrorCode.None)
