@@ -74,9 +74,7 @@ namespace TDXGui.DataModel
             if (tag != (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_TTEXT_LAST)
                 throw new Exception("Bad Tag");
 
-            string Str;
-            Str = GetNextDataBlock(data.Remove(0, 6));
-            return Str;
+            return GetNextDataBlock(data.Remove(0, 6));
         }
 
         /// <summary>
@@ -143,7 +141,7 @@ namespace TDXGui.DataModel
             for (int Ix = 0; Ix < textStr.Length; ++Ix)
             {
                 retStr.Append(String.Format("{0:X2}",
-                   Convert.ToInt32(Convert.ToInt32(textStr[Ix]))));
+                   Convert.ToInt32(textStr[Ix])));
             }
             return retStr.ToString();
         }
@@ -369,7 +367,7 @@ namespace TDXGui.DataModel
             string Str = GetNextDataBlock(MMIData.Remove(0, 6));
             // Only the value 1 counts as an answer. Any other value is read as cancel, and its
             // text is ignored.
-            _Answer = ((int.Parse(Str.Substring(0, 2), System.Globalization.NumberStyles.HexNumber) == 1) ? true : false);
+            _Answer = int.Parse(Str.Substring(0, 2), System.Globalization.NumberStyles.HexNumber) == 1;
             Str = Str.Remove(0, 2);
             _AnswerText = string.Empty;
 

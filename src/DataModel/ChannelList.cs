@@ -26,7 +26,7 @@ namespace TDXGui.DataModel
         /// 12 for New Zealand, the first number in that table. It is -1 for Australian B, where
         /// every entry carries "7". An unmatched system name leaves it at 1.
         /// </summary>
-        private int _8MhZIndex = 1;
+        private int _8MHzIndex = 1;
         /// <summary>
         /// The value the next read of NextChannel hands out.
         /// </summary>
@@ -851,7 +851,7 @@ namespace TDXGui.DataModel
                                         };
 
         /// <summary>
-        /// Every entry is built with "7", which is why _8MhZIndex is -1 for this system. The
+        /// Every entry is built with "7", which is why _8MHzIndex is -1 for this system. The
         /// leading numbers run from 9 to 115. Frequencies rise by 7000 throughout, for example
         /// 303250, 310250, 317250, except for the 9000 jump from SA20 at 294250 to SA21 at 303250.
         /// A-9A is its own entry at 203250, between, so the leading numbers after it
@@ -1087,7 +1087,7 @@ namespace TDXGui.DataModel
         /// Holds only CH21 to CH69, with leading numbers 12 to 60. The frequencies match PalBG's CH
         /// entries, but PalBG numbers those 53 to 101. A lookup of any S, E or other non-CH name
         /// returns 0 under this system. None of the entries is built with "7", and 12, the first
-        /// leading number, is this system's _8MhZIndex.
+        /// leading number, is this system's _8MHzIndex.
         /// </summary>
         private List<ChannelListElement> PalBGNewZealand = new List<ChannelListElement>
                                        {
@@ -1200,10 +1200,10 @@ namespace TDXGui.DataModel
                                        };
 
         /// <summary>
-        /// Selects the analogue/digital table pair and _8MhZIndex by comparing the upper-cased
+        /// Selects the analogue/digital table pair and _8MHzIndex by comparing the upper-cased
         /// system name against fixed names. Matching ignores case only. Leading or trailing spaces,
         /// or any other spelling, match nothing. In that case both current lists stay null and
-        /// _8MhZIndex keeps its initial 1, so CurrentPAL and CurrentDVBT return null and GetIndex
+        /// _8MHzIndex keeps its initial 1, so CurrentPAL and CurrentDVBT return null and GetIndex
         /// throws. A null system throws at the first ToUpper call. Field initializers run before
         /// this body, so the table properties already return filled lists here.
         /// </summary>
@@ -1216,14 +1216,14 @@ namespace TDXGui.DataModel
                 _currentSystemPAL = PALBG;
                 _currentSystemDVBT = DVBTBG;
                 // 32 is the leading number of S21, the first PalBG entry without "7".
-                _8MhZIndex = 32;
+                _8MHzIndex = 32;
                 return;
             }
             if (system.ToUpperInvariant() == "I")
             {
                 _currentSystemPAL = PALI;
                 _currentSystemDVBT = DVBTI;
-                _8MhZIndex = 1;
+                _8MHzIndex = 1;
                 return;
             }
             if (system.ToUpperInvariant() == "D/K")
@@ -1231,7 +1231,7 @@ namespace TDXGui.DataModel
                 _currentSystemPAL = PALDK;
                 _currentSystemDVBT = DVBTDK;
                 // PalDK has no "7" entries. 1 lies below its first leading number, 3.
-                _8MhZIndex = 1;
+                _8MHzIndex = 1;
                 return;
             }
             if (system.ToUpperInvariant() == "L")
@@ -1239,7 +1239,7 @@ namespace TDXGui.DataModel
                 _currentSystemPAL = PALL;
                 _currentSystemDVBT = DVBTL;
                 // PalL has no "7" entries and starts at 1.
-                _8MhZIndex = 1;
+                _8MHzIndex = 1;
                 return;
             }
             if (system.ToUpperInvariant() == "AUSTRALIAN B")
@@ -1247,7 +1247,7 @@ namespace TDXGui.DataModel
                 _currentSystemPAL = PALBAustralian;
                 _currentSystemDVBT = DVBTBAustralian;
                 // -1 because every Australian entry is built with "7".
-                _8MhZIndex = -1;
+                _8MHzIndex = -1;
                 return;
             }
             // The last check. A name that matches none of the checks leaves both current lists
@@ -1257,7 +1257,7 @@ namespace TDXGui.DataModel
                 _currentSystemPAL = PALBGNewZealand;
                 _currentSystemDVBT = DVBTBGNewZealand;
                 // 12 is the first leading number in PalBGNewZealand, which has no "7" entries.
-                _8MhZIndex = 12;
+                _8MHzIndex = 12;
             }
             
         }

@@ -26,14 +26,14 @@ namespace TDXGui.DataModel
         {
             get
             {
-                ObservableCollection<FrontEndSlot> temp = new ObservableCollection<FrontEndSlot>();
+                ObservableCollection<FrontEndSlot> returnList = new ObservableCollection<FrontEndSlot>();
                 foreach (FrontEndSlot fes in Slots)
                 {
                     // A slot is dropped only when both the configured type and the installed
                     // hardware are "NONE".
-                    if (fes.TypeConfig != "NONE" || fes.HWInstall != "NONE") temp.Add(fes);
+                    if (fes.TypeConfig != "NONE" || fes.HWInstall != "NONE") returnList.Add(fes);
                 }
-                return temp; 
+                return returnList; 
             }
         }
     }

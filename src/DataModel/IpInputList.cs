@@ -39,9 +39,9 @@ namespace TDXGui.DataModel
        {
            get
            {
-               string[] s = {"", "Main unit", "Sub unit 1", "Sub unit 2"};
+               string[] deviceName = {"", "Main unit", "Sub unit 1", "Sub unit 2"};
                
-               return s[int.Parse(Unit)] + " Link " + Link;
+               return deviceName[int.Parse(Unit)] + " Link " + Link;
            }
            // The setter ignores the value, so the text is always derived from Unit and Link.
            set { }

@@ -18,7 +18,7 @@ namespace TDXGui.DataModel
 
         public MmiMessageMenuList()
         {
-            _Tag = 0x9F880C;
+            _Tag = (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_TLIST_LAST;
             TextList = new List<String>();
         }
 
@@ -28,7 +28,7 @@ namespace TDXGui.DataModel
             // The first six hex digits must be the menu tag; any other tag throws before anything
             // is parsed.
             int Tag = int.Parse(MMIData.Substring(0, 6), System.Globalization.NumberStyles.HexNumber);
-            if (Tag != 0x9F880C)
+            if (Tag != (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_TLIST_LAST)
                 throw new Exception("Bad Tag");
 
             string Data = GetNextDataBlock(MMIData.Remove(0,6));

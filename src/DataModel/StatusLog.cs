@@ -17,14 +17,14 @@ namespace TDXGui.DataModel
                 case StatusEventType.STATUSEVENT_TYPE_CAM_MMI:
                     // For MMI events MsgText carries the message as a hex string, parsed here to
                     // read its tag.
-                    ApduMessageBase apu = new ApduMessageBase(MsgText);
+                    ApduMessageBase apdu = new ApduMessageBase(MsgText);
 
-                    string strApuText = "";
+                    string strApduText = "";
 
                     // This tag is shown as "Closed" instead of the decoded text.
-                    if (apu.Tag == 0x9f8800)
+                    if (apdu.Tag == (int)CI_APP_APDU_TAG.CI_APP_APDU_TAG_TCLOSE_MMI)
                     {
-                        strApuText = "Closed";
+                        strApduText = "Closed";
                     }
                     else
                     {
@@ -34,12 +34,12 @@ namespace TDXGui.DataModel
                         // text stays printable on one log line.
                         for (int i = 0; i < strAscii.Length; i++)
                             if (strAscii[i] < 32 && strAscii[i]!='\n')
-                                strApuText = strApuText + '_';
+                                strApduText = strApduText + '_';
                             else
-                                strApuText = strApuText + strAscii[i];
+                                strApduText = strApduText + strAscii[i];
                     }
 
-                    return Timestamp + " MMI: " + strApuText;
+                    return Timestamp + " MMI: " + strApduText;
                     
                 case StatusEventType.STATUSEVENT_TYPE_CAM_READY:
                     return Timestamp + ": Card inserted"; 
