@@ -279,7 +279,7 @@ namespace TDXGui.NavigationPages
                 // Each stop offset is threshold divided by usage, so the colour bands sit at fixed
                 // load levels however full the bar is. For example, with a threshold of 80 and
                 // usage of 90 percent, the green stop lies at 0.89 of the filled length.
-                green.Offset = Math.Round(ConstValues.Outputs_eigthyPercentLoad / percentageUsed, 2);
+                green.Offset = Math.Round(ConstValues.Outputs_eightyPercentLoad / percentageUsed, 2);
 
                 GradientStop yellow = new GradientStop();
                 yellow.Color = Colors.Yellow;
@@ -297,7 +297,7 @@ namespace TDXGui.NavigationPages
                 // Only the stops up to the current load band are added, and the last one is pushed
                 // to offset 1. The filled part therefore ends in the colour of the band the load
                 // is in.
-                if (percentageUsed < ConstValues.Outputs_eigthyPercentLoad)
+                if (percentageUsed < ConstValues.Outputs_eightyPercentLoad)
                 {
                     green.Offset = 1;
                     gsc.Add(green);
@@ -1566,7 +1566,7 @@ namespace TDXGui.NavigationPages
 
             // The product is rounded to the nearest integer. The unit of the result is the one
             // used by the progress bar and by UsedBitRate.
-            double value = symbolRateValue * bitsPerSymbol * ConstValues.Outputs_QAM_drints;
+            double value = symbolRateValue * bitsPerSymbol * ConstValues.Outputs_QAM_PayloadRatio;
 
             return (int) Math.Round(value, 0);
         }

@@ -27,13 +27,13 @@ namespace TDXGui.Resources
   public static class ConstValues
   {
     /// <summary>
-    /// Ratio 235/255, about 0.9216.
+    /// The share of the QAM bit rate that carries payload: 235/255, about 0.9216.
     /// </summary>
-    public static double Outputs_QAM_drints = 235.0 / 255.0;
+    public static double Outputs_QAM_PayloadRatio = 235.0 / 255.0;
     /// <summary>
     /// Load thresholds in percent, in rising order 80, 90, 95.
     /// </summary>
-    public static double Outputs_eigthyPercentLoad = 80.0;
+    public static double Outputs_eightyPercentLoad = 80.0;
     public static double Outputs_ninetyPercentLoad = 90.0;
     public static double Outputs_ninetyfivePercentLoad = 95.0;
   }
