@@ -24,7 +24,7 @@ namespace TDXGui
         /// <summary>
         /// The time of the last user activity; MainPage sets it on every mouse move.
         /// </summary>
-        public static DateTime Timer = DateTime.Now;
+        public static DateTime LastActivityTime = DateTime.Now;
 
         private DispatcherTimer LogOutTimer;
         private PrineriaResources _triaxresources = new PrineriaResources();
@@ -100,7 +100,7 @@ namespace TDXGui
 
         public void StartLogOutTimer()
         {
-            Timer = DateTime.Now;
+            LastActivityTime = DateTime.Now;
             if (LogOutTimer == null)
             {
                 LogOutTimer = new DispatcherTimer();
@@ -123,7 +123,7 @@ namespace TDXGui
         /// </summary>
         private void LogOutTimer_Tick(object sender, EventArgs e)
         {
-            if (LoggedIn && DateTime.Now - Timer > TimeSpan.FromMinutes(LOGOUTTIMEOUTMINUTES))
+            if (LoggedIn && DateTime.Now - LastActivityTime > TimeSpan.FromMinutes(LOGOUTTIMEOUTMINUTES))
             {
                 StopLogOutTimer();
                 CurrentMainPage.Logout_Click(this, null);

@@ -93,13 +93,11 @@ namespace TDXGui
 
         void MainPage_Loaded(object sender, RoutedEventArgs e)
         {
-            PrineriaResources resources = new PrineriaResources();
-
             // The TDH variant gets its own title, no gradient background and TDH button styles;
             // the first and last buttons use start and end styles.
             if (Application.Current.Resources["Variant"].ToString() == "TDH")
             {
-                main_title.Text = string.Format(Application.Current.Resources["Variant"] + " " + resources.Get("MainPage_MainTitle_Variant"));
+                main_title.Text = Application.Current.Resources["Variant"] + " " + _triaxresources.Get("MainPage_MainTitle_Variant");
                 GradientBackground.Visibility = Visibility.Collapsed;
 
                 RB_System.Style = Application.Current.Resources["PrineriaRadioButtonStartTDH"] as Style;
@@ -110,15 +108,15 @@ namespace TDXGui
                 RB_ChannelList.Style = Application.Current.Resources["PrineriaRadioButtonEndTDH"] as Style;
             }
             else
-                main_title.Text = string.Format(resources.Get("MainPage_MainTitle"));
+                main_title.Text = _triaxresources.Get("MainPage_MainTitle");
 
             LayoutRoot.MouseMove += new MouseEventHandler(LayoutRoot_MouseMove);
         }
 
         void LayoutRoot_MouseMove(object sender, MouseEventArgs e)
         {
-            // Any mouse movement records the time of the last user activity in App.Timer.
-            App.Timer = DateTime.Now;
+            // Any mouse movement records the time of the last user activity in App.LastActivityTime.
+            App.LastActivityTime = DateTime.Now;
         }
 
         /// <summary>
@@ -355,8 +353,8 @@ namespace TDXGui
                 response.CMD == Commands.SaveFrontendServiceList || response.CMD == Commands.SaveBackendServiceList || response.CMD == Commands.SaveLCNNumberingList ||
                 response.CMD == Commands.SaveNetworkSettings || response.CMD == Commands.SaveIPServices || response.CMD == Commands.SaveSettings ||
                 response.CMD == Commands.SaveCAMServiceList || response.CMD == Commands.SaveIPBePrio || response.CMD == Commands.SaveIPBePrioServices ||
-                response.CMD == Commands.SaveFrontend || response.CMD == Commands.SaveIPInput || response.CMD == Commands.SaveIPInputServiceList || response.CMD == Commands.SaveIPOutput || response.CMD == Commands.RemoveSlot | response.CMD == Commands.SaveDiSEqCSettings
-                | response.CMD == Commands.SaveHiddenColumns)
+                response.CMD == Commands.SaveFrontend || response.CMD == Commands.SaveIPInput || response.CMD == Commands.SaveIPInputServiceList || response.CMD == Commands.SaveIPOutput || response.CMD == Commands.RemoveSlot || response.CMD == Commands.SaveDiSEqCSettings
+                || response.CMD == Commands.SaveHiddenColumns)
             {
                 ApplyChangesButtonText.Foreground = new SolidColorBrush(Colors.Red);
             }
@@ -376,11 +374,11 @@ namespace TDXGui
                 StringReader stringReader = new StringReader(response.Result);
                 XmlSerializer serializer = new XmlSerializer(typeof(ServiceList));
                 serviceList = (ServiceList)serializer.Deserialize(stringReader);
-                ServiceListWindow drvl = new ServiceListWindow(serviceList);
-                drvl.Closed += new EventHandler(ServiceList_Closed);
+                ServiceListWindow serviceListWindow = new ServiceListWindow(serviceList);
+                serviceListWindow.Closed += new EventHandler(ServiceList_Closed);
                 // The window gets MainGrid as its root view.
-                drvl.RootView = MainGrid;
-                drvl.Show();
+                serviceListWindow.RootView = MainGrid;
+                serviceListWindow.Show();
             }
         }
 
