@@ -35,7 +35,7 @@ namespace TDXGui.TDXSocket
         /// One second longer than TDXMAXTIMEOUT, so the device can report its own time-out before
         /// the client gives up on the request.
         /// </summary>
-        private const int WATINGFORRESPONCETIME = 21000;
+        private const int WAITINGFORRESPONSETIME = 21000;
         private const int READBUFSIZE = 20000 * 10;
         private const int SYSTEMSTATUSINTERVAL = 5000;
         private const int CHECKCONNECTIONINTERVAL = 2000;
@@ -66,7 +66,7 @@ namespace TDXGui.TDXSocket
 
         private object ConnectionLock = new object();
         private object SendStreamDataLock = new object();
-        private object StreamRecivedLock = new object();
+        private object StreamReceivedLock = new object();
         private object MessageLock = new object();
         private object SendRequestListLock = new object();
 
@@ -99,11 +99,11 @@ namespace TDXGui.TDXSocket
 
         private bool IsMsgConnected = false;
 
-        Timer CheckConnetionTimer = null;
+        Timer CheckConnectionTimer = null;
         Timer SystemStatusTimer = null;
 
-        private bool waitingForResponce = false;
-        System.Threading.Timer WatingForResponceTimeOutTimer = null;
+        private bool waitingForResponse = false;
+        System.Threading.Timer WaitingForResponseTimeOutTimer = null;
         /// <summary>
         /// Held in a field so the pending reconnect is not collected before it fires.
         /// </summary>
@@ -188,9 +188,9 @@ namespace TDXGui.TDXSocket
         {
             ClearRequestList();
 
-            if (CheckConnetionTimer != null)
+            if (CheckConnectionTimer != null)
             {
-                CheckConnetionTimer.Dispose();
+                CheckConnectionTimer.Dispose();
             }
 
             if (SystemStatusTimer != null)
@@ -198,10 +198,10 @@ namespace TDXGui.TDXSocket
                 SystemStatusTimer.Dispose();
             }
 
-            if (WatingForResponceTimeOutTimer != null)
+            if (WaitingForResponseTimeOutTimer != null)
             {
-                WatingForResponceTimeOutTimer.Dispose();
-                WatingForResponceTimeOutTimer = null;
+                WaitingForResponseTimeOutTimer.Dispose();
+                WaitingForResponseTimeOutTimer = null;
             }
 
             if (msgsocket != null)
@@ -248,25 +248,25 @@ namespace TDXGui.TDXSocket
                     var myBuf = new byte[READBUFSIZE];
                     e.SetBuffer(myBuf, 0, myBuf.Length);
                     e.Completed -= OnConnectedCompleted;
-                    e.Completed += OnRecivedCompleted;
+                    e.Completed += OnReceivedCompleted;
 
                     Socket s = (Socket)e.UserToken;
                     // A receive that completes at once raises no Completed event.
-                    if (!s.ReceiveAsync(e)) OnRecivedCompleted(s, e);
+                    if (!s.ReceiveAsync(e)) OnReceivedCompleted(s, e);
 
                     // The timers of an earlier connection are stopped before new ones start.
                     if (SystemStatusTimer != null) SystemStatusTimer.Dispose();
-                    if (CheckConnetionTimer != null) CheckConnetionTimer.Dispose();
-                    if (WatingForResponceTimeOutTimer != null) WatingForResponceTimeOutTimer.Dispose();
+                    if (CheckConnectionTimer != null) CheckConnectionTimer.Dispose();
+                    if (WaitingForResponseTimeOutTimer != null) WaitingForResponseTimeOutTimer.Dispose();
                     SystemStatusTimer = new Timer(new TimerCallback(SystemStatus));
                     SystemStatusTimer.Change(SYSTEMSTATUSINTERVAL, SYSTEMSTATUSINTERVAL);
 
-                    CheckConnetionTimer = new Timer(new TimerCallback(CheckConnetion));
-                    CheckConnetionTimer.Change(CHECKCONNECTIONINTERVAL, CHECKCONNECTIONINTERVAL);
+                    CheckConnectionTimer = new Timer(new TimerCallback(CheckConnection));
+                    CheckConnectionTimer.Change(CHECKCONNECTIONINTERVAL, CHECKCONNECTIONINTERVAL);
                     
                     // Created without a due time; it only starts when SendRequestFromList sends a
                     // request.
-                    WatingForResponceTimeOutTimer = new Timer(new TimerCallback(ResponceTimeOut));
+                    WaitingForResponseTimeOutTimer = new Timer(new TimerCallback(ResponseTimeOut));
                     
                 }
                 else  if (AutoReconnect)
@@ -296,10 +296,10 @@ namespace TDXGui.TDXSocket
                 {
                     var myBuf = new byte[4096];
                     e.SetBuffer(myBuf, 0, myBuf.Length);
-                    e.Completed += OnStreamRecivedCompleted;
+                    e.Completed += OnStreamReceivedCompleted;
                     Socket s = (Socket)e.UserToken;
                     _isStreaming = true;                    
-                    if (!s.ReceiveAsync(e)) OnStreamRecivedCompleted(s, e);
+                    if (!s.ReceiveAsync(e)) OnStreamReceivedCompleted(s, e);
                 }
                 else
                 {
@@ -335,7 +335,7 @@ namespace TDXGui.TDXSocket
         /// check; the stream link gets six ticks (about 12 s) of grace, tracked by
         /// connectionWarning.
         /// </summary>
-        private void CheckConnetion(object state)
+        private void CheckConnection(object state)
         {
             if (!msgsocket.Connected)
             {
@@ -372,7 +372,7 @@ namespace TDXGui.TDXSocket
         /// Gathers received bytes until EOF appears, decodes one response, removes its command from
         /// the head of the queue, and then starts the next receive and the next queued send.
         /// </summary>
-        void OnRecivedCompleted(object sender, SocketAsyncEventArgs e)
+        void OnReceivedCompleted(object sender, SocketAsyncEventArgs e)
         {
             lock (MessageLock)
             {
@@ -383,8 +383,7 @@ namespace TDXGui.TDXSocket
                     {           
                         bool skip = false;
                         XmlSerializer TDXResponseSerializer = new XmlSerializer(typeof(TDXResponse));
-                        StringBuilder msg = new StringBuilder(Encoding.UTF8.GetString(e.Buffer, e.Offset, e.BytesTransferred));
-                        string localmsg = msg.ToString();
+                        string localmsg = Encoding.UTF8.GetString(e.Buffer, e.Offset, e.BytesTransferred);
                                                
                         // Resize the raw buffer if needed
 
@@ -404,11 +403,9 @@ namespace TDXGui.TDXSocket
                         // if the string contains EOF we have a complet answer
                         if (_receivebuffer.Contains(EOF))
                         {
-                            StringBuilder sb1 = new StringBuilder(Encoding.UTF8.GetString(rawBuf, 0, rawLength));
-
                             // Text left after the previous EOF is put in front, because rawBuf was
                             // reset and no longer holds those bytes.
-                            localmsg = _leftOvers + sb1.ToString();
+                            localmsg = _leftOvers + Encoding.UTF8.GetString(rawBuf, 0, rawLength);
                             // Only the first response is kept; anything after its EOF stays in
                             // _receivebuffer and becomes _leftOvers.
                             localmsg = localmsg.Substring(0, localmsg.IndexOf(EOF) + EOF.Length);
@@ -427,9 +424,7 @@ namespace TDXGui.TDXSocket
                             if (resultStart == -1 || resultEnd == -1)
                             {
                                 // Deserialize the answer
-                                var msgString = localmsg;
-                                var msgReader = new StringReader(msgString);
-                                TDXResponse response = (TDXResponse)TDXResponseSerializer.Deserialize(msgReader);
+                                TDXResponse response = (TDXResponse)TDXResponseSerializer.Deserialize(new StringReader(localmsg));
 
                                 // remove CMD from queue
                                 ClearRequestFromListOnRecieve(response.CMD);
@@ -479,19 +474,7 @@ namespace TDXGui.TDXSocket
                                 if (localmsg.Length > 0 && !skip)
                                 {
                                     // Deserialize the answer
-                                    var msgString = localmsg;
-                                    var msgReader = new StringReader(msgString);
-                                    TDXResponse response = null;
-
-
-                                    try
-                                    {
-                                        response = (TDXResponse)TDXResponseSerializer.Deserialize(msgReader);
-                                    }
-                                    catch (Exception Exception)
-                                    {
-                                        throw Exception;
-                                    }
+                                    TDXResponse response = (TDXResponse)TDXResponseSerializer.Deserialize(new StringReader(localmsg));
 
                                     // remove CMD from queue
                                     ClearRequestFromListOnRecieve(response.CMD);
@@ -538,7 +521,7 @@ namespace TDXGui.TDXSocket
                     // Runs even after a parse error, so one bad response does not stop reception.
                     // A zero-byte read means the peer closed, and no further receive is posted.
                     Socket s = (Socket)e.UserToken;
-                    if (!s.ReceiveAsync(e)) OnRecivedCompleted(s, e); // start another recive
+                    if (!s.ReceiveAsync(e)) OnReceivedCompleted(s, e); // start another recive
 
                     SendRequestFromList();
                 }
@@ -551,10 +534,8 @@ namespace TDXGui.TDXSocket
         /// </summary>
         private void ShowSystemStatusMessage(TDXResponse response)
         {
-            var msgString = response.Result;
-            var msgReader = new StringReader(msgString);
             XmlSerializer SystemStatusSerializer = new XmlSerializer(typeof(SystemStatus));
-            SystemStatus sys = (SystemStatus)SystemStatusSerializer.Deserialize(msgReader);
+            SystemStatus sys = (SystemStatus)SystemStatusSerializer.Deserialize(new StringReader(response.Result));
 
             // Only give message if there is an ID reported
             if (int.Parse(sys.ID) > 0)
@@ -568,11 +549,11 @@ namespace TDXGui.TDXSocket
         /// Only the byte count reaches the UI. If ReceiveAsync throws, for example on a closed
         /// socket, reception stops quietly.
         /// </summary>
-        void OnStreamRecivedCompleted(object sender, SocketAsyncEventArgs e)
+        void OnStreamReceivedCompleted(object sender, SocketAsyncEventArgs e)
         {
             if (e.BytesTransferred > 0)
             {
-                lock (StreamRecivedLock)
+                lock (StreamReceivedLock)
                 {
                     try
                     {
@@ -582,12 +563,12 @@ namespace TDXGui.TDXSocket
                     catch (Exception Exception)
                     {
                         Console.WriteLine(Exception.Message);
-                        Caller.Dispatcher.BeginInvoke(new ShowMessageDelegate(ShowMessage), Exception.Message, "Error in OnStreamRecivedCompleted");
+                        Caller.Dispatcher.BeginInvoke(new ShowMessageDelegate(ShowMessage), Exception.Message, "Error in OnStreamReceivedCompleted");
                     }
                     try
                     {
                         Socket s = (Socket)e.UserToken;
-                        if (!s.ReceiveAsync(e)) OnStreamRecivedCompleted(s, e); // start another recive
+                        if (!s.ReceiveAsync(e)) OnStreamReceivedCompleted(s, e); // start another recive
                     }
                     catch (Exception)
                     {
@@ -625,12 +606,12 @@ namespace TDXGui.TDXSocket
             // Also stops the time-out timer so it cannot fire on an empty list.
             lock (SendRequestListLock)
             {
-                waitingForResponce = false;
+                waitingForResponse = false;
                 TDXRequestList.Clear();               
 
-                if (WatingForResponceTimeOutTimer != null)
+                if (WaitingForResponseTimeOutTimer != null)
                 {
-                    WatingForResponceTimeOutTimer.Change(-1, -1);
+                    WaitingForResponseTimeOutTimer.Change(-1, -1);
                 }
             }
         }
@@ -645,8 +626,8 @@ namespace TDXGui.TDXSocket
                     // responses leave the queue as it is.
                     if (TDXRequestList[0].CMD == CMD)
                     {
-                        WatingForResponceTimeOutTimer.Change(-1, -1);
-                        waitingForResponce = false;
+                        WaitingForResponseTimeOutTimer.Change(-1, -1);
+                        waitingForResponse = false;
                         TDXRequestList.RemoveAt(0);
                     }
                 }
@@ -654,16 +635,16 @@ namespace TDXGui.TDXSocket
         }
 
         /// <summary>
-        /// Fires when the head request got no reply within WATINGFORRESPONCETIME. It drops the head
+        /// Fires when the head request got no reply within WAITINGFORRESPONSETIME. It drops the head
         /// and sends the next request.
         /// </summary>
-        private void ResponceTimeOut(object state)
+        private void ResponseTimeOut(object state)
         {
             Commands cmd;
 
             lock (SendRequestListLock)
             {
-                WatingForResponceTimeOutTimer.Change(-1, -1);
+                WaitingForResponseTimeOutTimer.Change(-1, -1);
                 // The reply or a clear may have emptied the queue just before the time-out fired.
                 if (TDXRequestList.Count == 0)
                 {
@@ -683,9 +664,9 @@ namespace TDXGui.TDXSocket
             {
                 // At most one request is outstanding; the next one is sent only after a reply, a
                 // time-out or a clear.
-                if (TDXRequestList.Count > 0 && !waitingForResponce)
+                if (TDXRequestList.Count > 0 && !waitingForResponse)
                 {
-                    waitingForResponce = true;
+                    waitingForResponse = true;
                     TDXRequest request = TDXRequestList[0];
 
                     StringBuilder TDXrequest = new StringBuilder();
@@ -707,9 +688,9 @@ namespace TDXGui.TDXSocket
                     sendMessageThread.BufferList = toSend;
                     msgsocket.SendAsync(sendMessageThread);
 
-                    if (WatingForResponceTimeOutTimer != null)
+                    if (WaitingForResponseTimeOutTimer != null)
                     {
-                        WatingForResponceTimeOutTimer.Change(WATINGFORRESPONCETIME, -1);
+                        WaitingForResponseTimeOutTimer.Change(WAITINGFORRESPONSETIME, -1);
                     }
                 }
             }
